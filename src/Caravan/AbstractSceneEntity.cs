@@ -1,0 +1,6 @@
+using UnityEngine;
+
+namespace Caravan {
+	public abstract class AbstractSceneEntity : CachedMonoBehaviour, Caravan.Agent.IEntity {
+	}
+}

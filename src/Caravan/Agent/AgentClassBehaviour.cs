@@ -1,0 +1,7 @@
+namespace Caravan.Agent {
+  using UnityEngine;
+
+  [AddComponentMenu("")]
+  [DisallowMultipleComponent(typeof(AgentClassBehaviour))]
+  public class AgentClassBehaviour : AgentBehaviour {}
+}

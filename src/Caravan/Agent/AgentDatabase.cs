@@ -1,0 +1,9 @@
+using elbeRo.Database;
+
+
+namespace Caravan.Agent
+{
+    public class AgentDatabase : AbstractDatabase<AgentSettings>
+    {
+    }
+}

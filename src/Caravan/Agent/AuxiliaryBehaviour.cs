@@ -1,0 +1,6 @@
+namespace Caravan.Agent {
+  using UnityEngine;
+
+  [AddComponentMenu("Class/Auxiliary")]
+  public class AuxiliaryBehaviour : AgentClassBehaviour {}
+}

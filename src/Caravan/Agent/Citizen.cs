@@ -1,0 +1,6 @@
+namespace Caravan.Agent {
+  using UnityEngine;
+
+  [AddComponentMenu("Class/Citizen")]
+  public class Citizen : AgentClassBehaviour { }
+}

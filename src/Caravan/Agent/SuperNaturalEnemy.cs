@@ -1,0 +1,6 @@
+namespace Caravan.Agent {
+  using UnityEngine;
+
+  [AddComponentMenu("")]
+  public abstract class SuperNaturalEnemy : EnemyBehaviour { }
+}

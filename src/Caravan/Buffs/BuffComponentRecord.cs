@@ -1,0 +1,34 @@
+using System;
+using System.Runtime.Serialization;
+using UnityEngine;
+using elbeRo.Serialization;
+using Caravan.Agent;
+using Caravan.Inventory;
+
+namespace Caravan.Buffs
+{
+    [Serializable, DataContract]
+    public class BuffComponentRecord : SerializedUnique
+    {
+        [SerializeField, DataMember] private string componentGuid;
+        [DataMember, SerializeField] private AgentRef target;
+
+        public BuffComponentRecord(AbstractBuffComponent component)
+        {
+            componentGuid = component.Guid;
+        }
+
+        [IgnoreDataMember]
+        public string ComponentGuid
+        {
+            get { return componentGuid; }
+        }
+
+        [IgnoreDataMember]
+        public AgentRecord TargetAgent
+        {
+            get { return target != null ? target.Record : null; }
+            set { target = (AgentRef) value; }
+        }
+    }
+}

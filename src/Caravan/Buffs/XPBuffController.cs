@@ -1,0 +1,63 @@
+using Caravan.Agent;
+
+namespace Caravan.Buffs
+{
+    public class XPBuffController : AbstractBuffComponentController<AgentRecord, AgentRecord>
+    {
+        private XPBuffComponent xpSettings;
+        private AgentRecord affectedAgent;
+        private bool applied = false;
+
+        public XPBuffController(BuffRecord buffRecord, XPBuffComponent settings, BuffComponentRecord componentRecord) 
+            : base(buffRecord, settings, componentRecord)
+        {
+            xpSettings= settings;
+        }
+
+        protected override void InitializeInternal(AgentRecord agent)
+        {
+            affectedAgent = componentRecord.TargetAgent ?? agent;
+        }
+
+        protected override void StartInternal(AgentRecord agent)
+        {
+            InitializeInternal(agent);
+        }
+
+        protected override void ResumeInternal(AgentRecord agent)
+        {
+            StartInternal(agent);
+        }
+
+        protected override void StopInternal(AgentRecord agent)
+        {
+            //don't need to do anything, XP added, no way to take away
+        }
+
+        protected override void UpdateInternal(AgentRecord agent)
+        {
+            if (!applied)
+            {
+                if (agent is HeroRecord)
+                {
+                    (agent as HeroRecord).AddExperience(xpSettings.Amount, true);
+                }
+
+                applied = true;
+            }
+        }
+
+        protected override bool DoesAffectInternal(AgentRecord agent)
+        {
+            return agent == affectedAgent;
+        }
+
+        protected override void RemoveAffectedTargetInternal(AgentRecord agent)
+        {
+            if (agent == affectedAgent)
+            {
+                affectedAgent = null;
+            }
+        }
+    }
+}

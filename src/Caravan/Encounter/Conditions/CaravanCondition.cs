@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace Caravan.Encounter.Conditions
+{
+	[AddComponentMenu("")]
+	public class CaravanCondition : MapElementCondition
+	{
+	
+	}
+}

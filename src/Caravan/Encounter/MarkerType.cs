@@ -1,0 +1,14 @@
+namespace Caravan.Encounter
+{
+	public enum MarkerType
+	{
+		BigCity,
+		City,
+		Village,
+		Caravansary,
+		TentCity,
+		Oasis,
+		Cave,
+		Ruin,
+	}
+}

@@ -1,0 +1,12 @@
+namespace Caravan.Encounter
+{
+	public enum ReputationLayerType
+	{
+	    OutsideGates = 0,
+	    CommonerDistrict,
+	    NobleDistrict,
+	    TempleDistrict,
+	    PalaceDistrict
+	}
+
+}

@@ -1,0 +1,9 @@
+namespace Caravan.Encounter
+{
+    public enum Visibility
+	{
+		Visible,
+		Invisible,
+	}
+
+}

@@ -1,0 +1,6 @@
+namespace Caravan.Events.Agent
+{
+    public class HeroArtifactChanged : HeroEvent
+    {
+    }
+}

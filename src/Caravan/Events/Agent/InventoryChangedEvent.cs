@@ -1,0 +1,12 @@
+using Caravan.ItemSystem;
+
+
+namespace Caravan.Events.Agent
+{
+    /// <summary>
+    /// Inventory of the agent record changed.
+    /// </summary>
+    public class InventoryChangedEvent : AgentEvent
+    {
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+
+using Caravan.Audio;
+
+
+namespace Caravan.Events.Audio
+{
+    public class MusicEvent : GameEvent
+    {
+        public MusicManager.MusicType Type
+        {
+            get;
+            set;
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Caravan.Events.Caravan
+{
+    public class TravelStartedEvent : TravelEvent
+    {
+    }
+}

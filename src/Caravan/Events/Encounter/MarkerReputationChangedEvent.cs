@@ -1,0 +1,6 @@
+namespace Caravan.Events.Encounter
+{
+    public class MarkerReputationChangedEvent : MarkerEvent
+    {
+    }
+}

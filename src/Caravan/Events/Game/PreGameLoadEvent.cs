@@ -1,0 +1,6 @@
+namespace Caravan.Events.Game
+{
+    public class PreGameLoadEvent : GameEvent
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Caravan.GameTime
+{
+	public class CaravanTimeOfDayOnlyAttribute : PropertyAttribute
+	{
+	}
+}

@@ -1,0 +1,6 @@
+namespace Caravan.GameTime
+{
+    public class GameTimeCycleEvent : GameEvent
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Caravan.GameTime
+{
+	public enum GameTimeMode
+	{
+		Normal,
+		Slow,
+		Fast
+	}
+}

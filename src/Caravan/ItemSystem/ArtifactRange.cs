@@ -1,0 +1,8 @@
+namespace Caravan.ItemSystem
+{
+    public enum ArtifactRange
+    {
+        Self,
+        Caravan
+    }
+}

@@ -1,0 +1,9 @@
+namespace Caravan.ItemSystem
+{
+    public enum ArtifactRarity
+    {
+        Common,
+        Rare,
+        Unique
+    }
+}

@@ -1,0 +1,9 @@
+namespace Caravan
+{
+    /// <summary>
+    /// Fired after loading game data has finished.
+    /// </summary>
+    public class PostLoadingEvent : SaveLoadEvent
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Caravan
+{
+    /// <summary>
+    /// Fired after saving game data has finished.
+    /// </summary>
+    public class PostSavingEvent : SaveLoadEvent
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Caravan
+{
+    /// <summary>
+    /// Fired when when the player restarted a quest.
+    /// </summary>
+    public class QuestRestarted : QuestEvent
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Caravan
+{
+    /// <summary>
+    /// Fired when the player started a new quest.
+    /// </summary>
+    public class QuestStarted : QuestEvent
+    {
+    }
+}

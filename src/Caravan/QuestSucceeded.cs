@@ -1,0 +1,9 @@
+namespace Caravan
+{
+    /// <summary>
+    /// Fired when the currently active quest succeeded.
+    /// </summary>
+    public class QuestSucceeded : QuestEvent
+    {
+    }
+}

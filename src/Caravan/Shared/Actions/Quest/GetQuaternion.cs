@@ -1,0 +1,18 @@
+using Caravan.QuestSystem;
+using elbeRo.Statemachine;
+using UnityEngine;
+
+namespace Caravan.Shared.Actions.Quest
+{
+    [AddComponentMenu("Quest/Parameter/Get Quaternion")]
+    public class GetQuaternion : AbstractQuestParameterAction
+    {
+        [SerializeField, Parameter(AllowedType = ParameterAttribute.Type.ParameterReference)]
+        private FloatParameter result;
+
+        protected override void PerformAction(QuestRecord questRecord)
+        {
+            this.result.Value = questRecord.GetFloat(this.parameter.hash);
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using Caravan.DialogSystem;
+using Caravan.Encounter;
+using Caravan.QuestSystem;
+using elbeRo;
+using elbeRo.Serialization.Attributes;
+using elbeRo.UI.Menu;
+using UnityEngine;
+
+namespace Caravan.Shared.Actions.UI
+{
+    [AddComponentMenu("UI/Deactivate Menu")]
+    public class DeactivateMenu : MenuAction
+    {
+        public override void OnStateEnter()
+        {
+            base.OnStateEnter();
+
+            MenuManager.Instance.DeactivateMenu(this.menuName);
+        }
+    }
+}

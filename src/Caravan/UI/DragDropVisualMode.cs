@@ -1,0 +1,11 @@
+namespace Caravan.UI
+{
+	public enum DragDropVisualMode {
+		None,
+		Copy,
+		Link,
+		Move,
+		Generic,
+		Rejected
+	}
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class DetectLeaksDisplay : MonoBehaviour {
+    Vector2 scrollPosition;
+}

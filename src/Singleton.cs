@@ -1,0 +1,19 @@
+public interface ISingleton
+{
+
+}
+
+public class Singleton<T> : ISingleton where T : class, new()
+{
+	private static T s_instance;
+
+	public static T Instance
+	{
+		get {
+			if (s_instance == null) {
+				s_instance = new T();
+			}
+			return s_instance;
+		}
+	}
+}

@@ -1,0 +1,16 @@
+using elbeRo.Audio;
+using elbeRo.Core;
+using UnityEngine.Events;
+using UnityEngine;
+using elbeRo.Utils;
+using elbeRo.Animation;
+using UnityEngine.UI;
+
+namespace elbeRo.Animation.Animator.StateMachineBehaviours {
+	public enum AnimatorControllerParameterType {
+		Float = 1,
+		Int = 3,
+		Bool = 4,
+		Trigger = 9
+	}
+}

@@ -1,0 +1,7 @@
+using System;
+
+namespace elbeRo.Database{
+	public interface IGenericCollection {
+		Type AssetType { get; }
+	}
+}

@@ -1,0 +1,5 @@
+namespace elbeRo.Database{
+	public interface IIdAsset{
+		string Id { get; }
+	}
+}

@@ -1,0 +1,10 @@
+namespace elbeRo.IAP
+{
+    public enum BillingSupport
+    {
+        Unknow,
+        Pending,
+        Yes,
+        No
+    }
+}

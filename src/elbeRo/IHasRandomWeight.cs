@@ -1,0 +1,8 @@
+namespace elbeRo
+{
+	public interface IHasRandomWeight
+	{
+		float RandomWeight { get; }
+	}
+
+}

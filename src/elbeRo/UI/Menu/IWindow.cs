@@ -1,0 +1,22 @@
+using elbeRo.Core;
+using UnityEngine;
+
+namespace elbeRo.UI.Menu {
+    public enum MenuState {
+        Deactivated,
+        Pending,
+        Active,
+    }
+
+	public enum  MenuDeactivationType
+	{
+        None,
+        Deactivate,
+        Hide
+	}
+
+	public interface IWindow
+	{
+		Object Object { get; }
+	}
+}

@@ -1,0 +1,9 @@
+namespace elbeRo.UI.UGUI {
+	public enum UGUIEventType {
+		OnPointerClick,
+		OnGazedAt,
+		OnPointerPress,
+		OnPointerUp,
+		OnPointerDown
+	}
+}
