@@ -1,4 +1,3 @@
-using elbeRo.UI.Managers;
 using elbeRo.UI.Transition;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using elbeRo.Core;
 
 namespace elbeRo.General {
 	public static class AnimatorUtils {

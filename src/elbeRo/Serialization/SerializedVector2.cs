@@ -56,20 +56,6 @@ public struct SerializedVector2
 			y = v.y,
 		};
 	}
-
-    public static implicit operator SerializedVector3(SerializedVector2 v)
-    {
-        return new SerializedVector3(v.x, v.y, 0);
-    }
-
-    public static implicit operator SerializedVector2(SerializedVector3 v)
-    {
-        return new SerializedVector2 ()
-        {
-            x = v.x,
-            y = v.y,
-        };
-    }
 }
 
 }

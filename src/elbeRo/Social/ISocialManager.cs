@@ -1,4 +1,3 @@
-using elbeRo.Core;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using UnityEngine.SocialPlatforms.Impl;

@@ -1,4 +1,3 @@
-using elbeRo.Core;
 using UnityEngine;
 using System.Linq.Expressions;
 using elbeRo.Statemachine.Conditions;

@@ -1,4 +1,3 @@
-using elbeRo.UI.Managers;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,4 +1,3 @@
-using elbeRo.Core;
 using UnityEngine;
 
 namespace elbeRo.UI.Menu {

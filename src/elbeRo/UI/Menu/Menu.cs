@@ -81,7 +81,7 @@ namespace elbeRo.UI.Menu
 
         public virtual void Deactivate(System.Action onComplete = null)
         {
-            if (State == MenuState.Inactive)
+            if (State == MenuState.Deactivated)
             {
                 if (onComplete != null)
                 {

@@ -412,7 +412,7 @@ namespace elbeRo.UI.Menu
         /// </returns>
         public bool DeactivateMenuImmediately(Menu menu, System.Action onCompleted = null)
         {
-            if (menu && menu.State != MenuState.Inactive)
+            if (menu && menu.State != MenuState.Deactivated)
             {
                 navigationHistory.Remove(menu);
                 menu.DeactivateImmediately(onCompleted);
@@ -440,7 +440,7 @@ namespace elbeRo.UI.Menu
         {
             IsPendingTransition = true;
 
-            if (menu && menu.State != MenuState.Inactive)
+            if (menu && menu.State != MenuState.Deactivated)
             {
                 menu.Deactivate(() =>
                     {

@@ -1,8 +1,6 @@
 using elbeRo.Audio;
-using elbeRo.Core;
 using UnityEngine.Events;
 using UnityEngine;
-using elbeRo.Utils;
 using elbeRo.Animation;
 using UnityEngine.UI;
 

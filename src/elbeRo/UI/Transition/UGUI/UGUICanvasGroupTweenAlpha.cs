@@ -1,4 +1,5 @@
 using UnityEngine;
+using elbeRo.UI.UGUI;
 
 namespace elbeRo.UI.Transition.UGUI
 {

@@ -1,0 +1,54 @@
+using UnityEngine;
+
+/// <summary>
+/// Helpers on GameObjects and Components.
+/// </summary>
+public static class GameObjectExtension
+{
+	/// <summary>
+	/// Whether the GameObject exists and is active in the hierarchy.
+	/// </summary>
+	public static bool IsActive(this GameObject gameObject)
+	{
+		return gameObject && gameObject.activeInHierarchy;
+	}
+
+	/// <summary>
+	/// The first component of type T on the GameObject or on one of its parents, active or not.
+	/// </summary>
+	public static T GetComponentInParents<T>(this GameObject gameObject) where T : Component
+	{
+		for (Transform current = gameObject ? gameObject.transform : null; current != null; current = current.parent)
+		{
+			T component = current.GetComponent<T>();
+			if (component)
+			{
+				return component;
+			}
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// The first component of type T on the component's GameObject or on one of its parents, active or not.
+	/// </summary>
+	public static T GetComponentInParents<T>(this Component component) where T : Component
+	{
+		return component ? component.gameObject.GetComponentInParents<T>() : null;
+	}
+
+	/// <summary>
+	/// The component of type T on the component's GameObject; with includeInactive, also one on its children,
+	/// inactive ones included.
+	/// </summary>
+	public static T GetComponent<T>(this Component component, bool includeInactive) where T : Component
+	{
+		if (!component)
+		{
+			return null;
+		}
+
+		T result = component.GetComponent<T>();
+		return result || !includeInactive ? result : component.GetComponentInChildren<T>(true);
+	}
+}

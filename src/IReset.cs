@@ -1,0 +1,7 @@
+/// <summary>
+/// Something that can be put back into its initial state.
+/// </summary>
+public interface IReset
+{
+	void DoReset();
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks a UI element of the old UI base (see <see cref="UIBase"/>).
+/// </summary>
+public interface IUIBase
+{
+}
