@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -50,5 +51,32 @@ public static class GameObjectExtension
 
 		T result = component.GetComponent<T>();
 		return result || !includeInactive ? result : component.GetComponentInChildren<T>(true);
+	}
+
+	/// <summary>
+	/// The components of type T on the component's GameObject; with includeInactive, also those on its children,
+	/// inactive ones included.
+	/// </summary>
+	public static T[] GetComponents<T>(this Component component, bool includeInactive) where T : Component
+	{
+		return includeInactive ? component.GetComponentsInChildren<T>(true) : component.GetComponents<T>();
+	}
+
+	/// <summary>
+	/// The behaviours on the GameObject and its children, inactive ones included, that implement the interface T.
+	/// </summary>
+	public static T[] GetInterfacesInChildren<T>(this GameObject gameObject) where T : class
+	{
+		MonoBehaviour[] behaviours = gameObject.GetComponentsInChildren<MonoBehaviour>(true);
+		List<T> result = new List<T>();
+		for (int i = 0; i < behaviours.Length; i++)
+		{
+			T item = behaviours[i] as T;
+			if (item != null)
+			{
+				result.Add(item);
+			}
+		}
+		return result.ToArray();
 	}
 }

@@ -1,4 +1,3 @@
-using Caravan.Settings;
 using elbeRo.Serialization;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using elbeRo.Validation.Attributes;
 using System;
 using UnityEngine;
 

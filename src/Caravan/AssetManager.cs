@@ -1,5 +1,4 @@
 using Caravan;
-using elbeRo.Devtools;
 using System;
 using System.Collections;
 using System.Collections.Generic;

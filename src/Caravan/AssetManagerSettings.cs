@@ -1,6 +1,5 @@
 using Caravan;
 using Caravan.Utilities;
-using elbeRo.Validation.Attributes;
 using System;
 using UnityEngine;
 using Object = UnityEngine.Object;

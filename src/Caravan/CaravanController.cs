@@ -1,11 +1,10 @@
 using Caravan.Agent;
 using Caravan.Encounter;
-using Caravan.Encounter.Spawnpoint;
+using static Caravan.Encounter.Spawnpoint;
 using Caravan.Events.Agent;
 using Caravan.Events.Caravan;
 using Caravan.GameTime;
 using Caravan.Graphics;
-using Caravan.Stats;
 using Caravan.UI.Dialogs;
 using Caravan.Utilities;
 using System;
@@ -907,7 +906,7 @@ namespace Caravan
                 SpawnSubCaravan(subCaravanRecord, worldPosition, onTrack, flag);
 
                 Vector2 worldMin, worldMax;
-                subCaravanRecord.GetWorldBounds(out worldMin, out worldMax);
+                worldMin = subCaravanRecord.GetWorldBounds().min; worldMax = subCaravanRecord.GetWorldBounds().max;
                 worldPosition.x = ((flip & FlipMode.X) == FlipMode.X ? worldMax.x : worldMin.x);
 
                 // Go to the next sub caravan record.
@@ -1322,7 +1321,7 @@ namespace Caravan
                 if (heroRecord)
                 {
                     Vector2 worldMin, worldMax;
-                    subCaravanRecord.GetWorldBounds(out worldMin, out worldMax);
+                    worldMin = subCaravanRecord.GetWorldBounds().min; worldMax = subCaravanRecord.GetWorldBounds().max;
 
                     Vector2 worldPosition = heroRecord.Agent.cachedTransform.position;
                     worldPosition.x = ((flipMode & FlipMode.X) == FlipMode.X ? worldMax.x : worldMin.x);
@@ -1424,7 +1423,7 @@ namespace Caravan
                 {
                     Vector2 worldMin, worldMax;
                     prevSubCaravan.GetWorldPosition(out worldPosition);
-                    prevSubCaravan.GetWorldBounds(out worldMin, out worldMax);
+                    worldMin = prevSubCaravan.GetWorldBounds().min; worldMax = prevSubCaravan.GetWorldBounds().max;
                     worldPosition.x = ((flipMode & FlipMode.X) == FlipMode.X ? worldMax.x : worldMin.x);
 
                     var heroRecord = subCaravanRecord.GetHero();

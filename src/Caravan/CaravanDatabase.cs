@@ -1,4 +1,3 @@
-using ZalleliaEntertainment.Dbtool;
 using elbeRo;
 using elbeRo.Database;
 

@@ -1,7 +1,6 @@
 using Caravan.Agent;
 using System.Collections.Generic;
 using UnityEngine;
-using World = elbeRo.ServiceAccessor<TsWorld.IWorld>;
 
 namespace Caravan {
     public static class CaravanUtility {

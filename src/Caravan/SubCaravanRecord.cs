@@ -54,7 +54,7 @@ namespace Caravan {
 
     public FloatStat WaterConsumptionStat {
       get {
-        return waterConsumptionStat;
+        return waterConsumptionStat ?? (waterConsumptionStat = 1f);
       }
     }
 
@@ -73,7 +73,7 @@ namespace Caravan {
     }
 
     public SubCaravanRecord(CaravanSettings caravanSettings) : base() {
-      this.attributes = caravanSettings.Attributes.Clone();
+      this.attributes = CustomSerializer.DeserializeFromString<CaravanAttributes>(CustomSerializer.SerializeToString(caravanSettings.Attributes));
     }
 
 

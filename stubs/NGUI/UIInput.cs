@@ -7,6 +7,14 @@ public class UIInput : MonoBehaviour {
     [SerializeField] string mValue = "";
     [SerializeField] string mDefaultText = "";
 
+    public string value {
+        get { return mValue; }
+        set {
+            mValue = value ?? "";
+            if (label != null) label.text = string.IsNullOrEmpty(mValue) ? mDefaultText : mValue;
+        }
+    }
+
     public string defaultText {
         get { return mDefaultText; }
         set {

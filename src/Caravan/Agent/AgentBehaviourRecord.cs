@@ -4,8 +4,6 @@ using System.Runtime.Serialization;
 using elbeRo.Serialization;
 using Caravan.Encounter;
 using Caravan.ItemSystem;
-using Caravan.Dialog;
-using Caravan.Quests;
 using elbeRo.Attributes;
 
 namespace Caravan.Agent

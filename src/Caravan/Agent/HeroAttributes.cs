@@ -2,9 +2,7 @@ using System;
 using UnityEngine;
 using System.Runtime.Serialization;
 using Caravan.ItemSystem;
-using Caravan.Exploration;
 using Caravan.Buffs;
-using elbeRo.Pooling;
 
 namespace Caravan.Agent
 {
@@ -55,6 +53,23 @@ namespace Caravan.Agent
     [Range(1,MaxRank)]
     [SerializeField]
     public int rank = 1;
+
+    /// <summary>
+    /// Returns a copy with stats of their own (the template of a hero behaviour stays untouched).
+    /// </summary>
+    public HeroAttributes Clone() {
+      return new HeroAttributes {
+        experience = experience,
+        state = state,
+        offense = offense.BaseValue,
+        defense = defense.BaseValue,
+        guile = guile.BaseValue,
+        aggressive = aggressive.BaseValue,
+        rational = rational.BaseValue,
+        emotional = emotional.BaseValue,
+        rank = rank
+      };
+    }
     
   }
 }

@@ -3,6 +3,7 @@ namespace Caravan.Agent {
   using ItemSystem;
   using Buffs;
   using UnityEngine;
+  using elbeRo;
   using elbeRo.Serialization;
 
   [AddComponentMenu("")]

@@ -483,7 +483,7 @@ namespace Caravan.Agent
 
 		public override string GetLocalizedAgentClass ()
 		{
-			int locId = HeroBehaviour.GetProfessionsLocaId(professionType);
+			string locId = HeroBehaviour.GetProfessionsLocaId(professionType);
 			return Localizer.Get(locId);
 		}
 

@@ -3,8 +3,6 @@ using UnityEngine;
 using System.Runtime.Serialization;
 using Caravan.Encounter;
 using Caravan.ItemSystem;
-using Caravan.Dialog;
-using Caravan.Quests;
 
 namespace Caravan.Agent
 {

@@ -23,6 +23,7 @@ namespace Caravan.Audio
             Barter,
             Encounter,
             Marker,
+            Dynamic,
         }
       
         /// <summary>

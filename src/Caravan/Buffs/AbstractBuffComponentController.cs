@@ -1,4 +1,3 @@
-using Buildings;
 using Caravan.Agent;
 using elbeRo.Serialization;
 

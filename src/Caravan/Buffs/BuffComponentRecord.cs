@@ -3,7 +3,6 @@ using System.Runtime.Serialization;
 using UnityEngine;
 using elbeRo.Serialization;
 using Caravan.Agent;
-using Caravan.Inventory;
 
 namespace Caravan.Buffs
 {

@@ -3,8 +3,6 @@ using UnityEngine;
 using elbeRo.Database;
 using Caravan.Agent;
 using Caravan.Duel;
-using Caravan.Quest;
-using Caravan.Trade;
 using Caravan.UI.Dialogs.Duel;
 
 namespace Caravan.Buffs
@@ -255,7 +253,7 @@ namespace Caravan.Buffs
 
         private Affector CreateAffector(float val, HeroRecord hero)
         {
-            if (statsBuffSettings.Function == FunctionType.Addition)
+            if (statsBuffSettings.Function == FunctionType.Additive)
             {
                 if (statsBuffSettings.MultiplyByAuxiliaries)
                 {

@@ -79,6 +79,7 @@ namespace Caravan.Buffs
             var subCaravan = agent.GetSubCaravan();
             if (affectors.ContainsKey(subCaravan))
             {
+                affectors[subCaravan].stat.RemoveAffector(affectors[subCaravan].affector);
                 affectors.Remove(subCaravan);
             }
         }

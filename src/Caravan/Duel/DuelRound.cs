@@ -45,7 +45,7 @@ namespace Caravan.Duel
 		public void AddPlayerDie(Die die)
 		{
 			playerDice.Add(die);
-			if (die.Color == DieColor.AggressiveOrLeadership)
+			if (die.Color == DieColor.OffensiveOrAggressive)
 			{
 				playerDuelValues.values[0] += die.Value;
 			}
@@ -62,7 +62,7 @@ namespace Caravan.Duel
 		public void AddPlayerJokerDie(Die die, DieColor colorOverride)
 		{
 			playerDice.Add(die);
-			if (colorOverride == DieColor.AggressiveOrLeadership)
+			if (colorOverride == DieColor.OffensiveOrAggressive)
 			{
 				playerDuelValues.values[0] += die.Value;
 			}
@@ -79,7 +79,7 @@ namespace Caravan.Duel
 		public void AddOpponentDie(Die die)
 		{
 			opponentDice.Add(die);
-			if (die.Color == DieColor.AggressiveOrLeadership)
+			if (die.Color == DieColor.OffensiveOrAggressive)
 			{
 				opponentDuelValues.values[0] += die.Value;
 			}
@@ -96,7 +96,7 @@ namespace Caravan.Duel
 		public void AddOpponentJokerDie(Die die, DieColor colorOverride)
 		{
 			opponentDice.Add(die);
-			if (colorOverride == DieColor.AggressiveOrLeadership)
+			if (colorOverride == DieColor.OffensiveOrAggressive)
 			{
 				opponentDuelValues.values[0] += die.Value;
 			}

@@ -1,5 +1,4 @@
 using Caravan.Events.Caravan;
-using Caravan.Serialization;
 
 using System;
 

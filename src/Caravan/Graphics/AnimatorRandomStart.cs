@@ -1,6 +1,5 @@
 using System;
 
-using elbeRo.ExtensionMethods;
 using UnityEngine;
 
 

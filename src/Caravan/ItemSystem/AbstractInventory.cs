@@ -1,8 +1,6 @@
 using Caravan.Agent;
 using Caravan.Encounter;
-using Caravan.Events.NPC;
 using Caravan.ItemSystem.Extensions;
-using Caravan.Map;
 
 using elbeRo.Serialization;
 

@@ -49,5 +49,43 @@ namespace Caravan.ItemSystem
 
 			return filteredItems;
 		}
+
+		/// <summary>
+		/// Returns the first item made from the given item asset, or null.
+		/// </summary>
+		public static ItemRecord GetItemOfAssetType(this ItemArray itemArray, Item itemAsset)
+		{
+			for (int i = 0, n = itemArray.Count; i < n; i++)
+			{
+				if (itemArray[i].Item == itemAsset)
+				{
+					return itemArray[i];
+				}
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// Returns an item that is a trading good of the given type (a random one if <paramref name="random"/> is set, else the first), or null.
+		/// </summary>
+		public static ItemRecord GetTradingGood(this ItemArray itemArray, TradingGoodType goodType, bool random = true)
+		{
+			List<ItemRecord> tradingGoods = new List<ItemRecord>();
+			for (int i = 0, n = itemArray.Count; i < n; i++)
+			{
+				Extensions.TradingGood tradingGood = itemArray[i].Item.GetExtension<Extensions.TradingGood>();
+				if (tradingGood != null && tradingGood.Type == goodType)
+				{
+					tradingGoods.Add(itemArray[i]);
+				}
+			}
+
+			if (tradingGoods.Count == 0)
+			{
+				return null;
+			}
+
+			return random ? tradingGoods[UnityEngine.Random.Range(0, tradingGoods.Count)] : tradingGoods[0];
+		}
 	}
 }

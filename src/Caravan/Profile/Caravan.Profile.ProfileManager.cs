@@ -5,7 +5,6 @@ using Caravan.Agent;
 using Caravan.Utilities;
 using UnityEngine;
 using Caravan.Events.Game;
-using Caravan.Tracking;
 
 namespace Caravan.Profile
 {

@@ -194,7 +194,7 @@ namespace Caravan.Rendering
                             renderTextureOutline.colorBuffer
                         };
 
-                Graphics.SetRenderTarget(renderBuffers, renderTextureColor.depthBuffer);
+                UnityEngine.Graphics.SetRenderTarget(renderBuffers, renderTextureColor.depthBuffer);
                 
                 originalMaterials.Clear();
                 for (int i = 0; i < outlineRenderers.Count; i++)
@@ -234,14 +234,14 @@ namespace Caravan.Rendering
                 outlineShaderMaterial.SetTexture("_SceneSource", renderTextureColor);
                 outlineShaderMaterial.SetTexture("_OutlineSource", renderTextureOutline);
                 outlineShaderMaterial.SetColor("_LineColor", outlineColor);
-				Graphics.Blit(source, destination, outlineShaderMaterial);
+				UnityEngine.Graphics.Blit(source, destination, outlineShaderMaterial);
 
                 RenderTexture.ReleaseTemporary(renderTextureColor);
                 RenderTexture.ReleaseTemporary(renderTextureOutline);
             }
             else
             {
-                Graphics.Blit(source, destination);
+                UnityEngine.Graphics.Blit(source, destination);
             }
         }
 
@@ -257,7 +257,7 @@ namespace Caravan.Rendering
                     }
                 }
                 
-                Graphics.SetRenderTarget(null);
+                UnityEngine.Graphics.SetRenderTarget(null);
             }
         }
         
@@ -391,7 +391,9 @@ namespace Caravan.Rendering
             if (LocalPlayer.Instance.CaravanController.Record.IsAlive)
             {
                 Vector2 caravanMin, caravanMax;
-                LocalPlayer.Instance.CaravanController.Record.GetWorldBounds(out caravanMin, out caravanMax);
+                Bounds caravanWorldBounds = LocalPlayer.Instance.CaravanController.Record.GetWorldBounds();
+                caravanMin = caravanWorldBounds.min;
+                caravanMax = caravanWorldBounds.max;
                 Rect visibleRect = GetVisibleWorldRect();
                 caravanMin.x -= visibleRect.width * hotSpot.x;
                 caravanMax.x += visibleRect.width * (1.0f - hotSpot.x);

@@ -1,6 +1,4 @@
 using Caravan.UI;
-using Caravan.Util;
-using elbeRo.Core;
 using System;
 using UnityEngine;
 

@@ -41,7 +41,9 @@ namespace Caravan.UI
             {
                 spriteRenderer.enabled = false;
                 Vector2 min, max;
-                subCaravanRecord.GetWorldBounds(out min, out max);
+                Bounds worldBounds = subCaravanRecord.GetWorldBounds();
+                min = worldBounds.min;
+                max = worldBounds.max;
                 var size = max.x - min.x;
                 var pos = (max.x + min.x)/2;
                 var clampedSize = size/3;

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using Caravan.Agent;
-using Caravan.Agent.Decisions;
 using Caravan.Encounter;
 using Caravan.Events.Caravan;
 using Caravan.Profile;
@@ -12,7 +11,6 @@ using Caravan.UI.Dialogs.QuestLog;
 using UnityEngine;
 using Caravan.ItemSystem;
 using Caravan.Extensions;
-using Caravan.UI.Components;
 using Caravan.GameTime;
 using Caravan.Graphics;
 using elbeRo;
@@ -889,7 +887,7 @@ namespace Caravan.UI
 
         private void HandleInventoryItemDragOverEvent(IDragDropContainer container, UICaravanDragDropItem dragDropItem)
         {
-            dragDropItem.VisualMode = (dragDropItem is UIInventoryItem) ? DragDropVisualMode.Accept : DragDropVisualMode.Reject;
+            dragDropItem.VisualMode = (dragDropItem is UIInventoryItem) ? DragDropVisualMode.Move : DragDropVisualMode.Rejected;
         }
 
         private void HandleInput()

@@ -10,7 +10,6 @@ namespace Caravan.UI {
     using Tooltip;
     using UnityEngine;
     using elbeRo;
-    using elbeRo.Common;
     using elbeRo.Serialization;
     using elbeRo.UI.Localization;
     using elbeRo.UI.Transition;
@@ -538,7 +537,7 @@ namespace Caravan.UI {
                         }
                         break;
                     case ItemType.Artifact:
-                        if (this.subCaravanRecord.GetHero().CanEquipItem(inventoryItem.Item, false) == CaravanError.None) {
+                        if (this.subCaravanRecord.GetHero().CanEquipItem(inventoryItem.Item, false) == ItemEquipError.None) {
                             item.VisualMode = DragDropVisualMode.Move;
                         }
                         break;
@@ -546,7 +545,7 @@ namespace Caravan.UI {
             } else if (item is UIAgentItem && this.subCaravanRecord != null) {
                 UIAgentItem agentItem = item as UIAgentItem;
 
-                item.VisualMode = this.subCaravanRecord.CanAddAgent(agentItem.AgentRecord) == CaravanError.None ? DragDropVisualMode.Move : DragDropVisualMode.Clone;
+                item.VisualMode = this.subCaravanRecord.CanAddAgent(agentItem.AgentRecord) == CaravanError.None ? DragDropVisualMode.Move : DragDropVisualMode.Copy;
             }
         }
 

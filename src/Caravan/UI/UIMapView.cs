@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using System;
 using elbeRo;
-using elbeRo.Tools;
 using UnityEngine;
 using elbeRo.Serialization;
 

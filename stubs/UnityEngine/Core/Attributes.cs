@@ -81,6 +81,12 @@ namespace UnityEngine {
 
     [AttributeUsage(AttributeTargets.Class, Inherited = false, AllowMultiple = false)]
     public sealed class DisallowMultipleComponent : Attribute {
+        public DisallowMultipleComponent() {
+        }
+
+        // The game names the type on its ScriptableObject sub-assets (one extension of a kind per item or agent).
+        public DisallowMultipleComponent(Type type) {
+        }
     }
 
     [AttributeUsage(AttributeTargets.Class)]

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine: Screen, Resolution, SystemInfo and QualitySettings (fixed values of a desktop player without a display).
+// Stand-in for UnityEngine: Screen, Resolution, Cursor, SystemInfo and QualitySettings (fixed values of a desktop player without a display).
 namespace UnityEngine {
     public struct Resolution {
         public int width { get; set; }
@@ -14,6 +14,17 @@ namespace UnityEngine {
         public static int width { get; set; } = 1920;
         public static int height { get; set; } = 1080;
         public static float dpi { get; set; } = 96f;
+    }
+
+    public enum CursorMode {
+        Auto = 0,
+        ForceSoftware = 1
+    }
+
+    /// <summary>The hardware cursor: there is no display, so setting it changes nothing.</summary>
+    public static class Cursor {
+        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) {
+        }
     }
 
     public static class SystemInfo {

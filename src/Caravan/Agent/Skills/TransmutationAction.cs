@@ -18,12 +18,12 @@ namespace Caravan.Agent.Skills
         private int amountOfWaterReward = 5;
 
         public override bool IsExecutable(HeroRecord hero) {
-            return base.IsExecutable(hero) && hero.CaravanRecord.Inventory.GetTradingGoods(type).Count > 0;
+            return base.IsExecutable(hero) && hero.CaravanRecord.Inventory.GetFilteredItems(ItemType.TradingGood, (int)type).Count > 0;
         }
 
         public override void Execute (HeroRecord hero, SkillRecord skillRecord) {
             base.Execute(hero, skillRecord);
-            var tradingGoods = hero.CaravanRecord.Inventory.GetTradingGoods(type);
+            var tradingGoods = hero.CaravanRecord.Inventory.GetFilteredItems(ItemType.TradingGood, (int)type);
             if(tradingGoods != null && tradingGoods.Count > 0) {
                 var itemToRemove = tradingGoods[UnityEngine.Random.Range(0, tradingGoods.Count)];
                 if(hero.CaravanRecord.Inventory.RemoveItem(itemToRemove, false)) {                           

@@ -8,7 +8,7 @@ namespace Caravan.Encounter.Conditions
 	{
 		[SerializeField]
 		[EnumFlagMask]
-		private global::Caravan.GameTime.DayPeriod period = global::Caravan.GameTime.DayPeriod.All;
+		private global::Caravan.GameTime.DayPeriod period = (global::Caravan.GameTime.DayPeriod)(-1);
 
 		[SerializeField]
 		private bool equals = true;

@@ -16,7 +16,7 @@ namespace Caravan.Encounter.Conditions
 		
 		public override bool Validate(ConditionContext context = null)
 		{
-			return (LocalPlayer.Instance.Record.CaravanRecord.Inventory.FindItem(item) != null) == hasItem;
+			return (LocalPlayer.Instance.Record.CaravanRecord.Inventory.GetItemOfAssetType(item) != null) == hasItem;
 		}
 	}
 }

@@ -14,7 +14,7 @@ namespace Caravan.Encounter.Conditions
 		
 		[SerializeField]
 		[EnumFlagMask]
-		private TradingGoodType type = TradingGoodType.All;
+		private TradingGoodType type = (TradingGoodType)(-1);
 		
 		[SerializeField]
 		private Comparer comparer = Comparer.Greater;

@@ -14,7 +14,7 @@ namespace Caravan.Encounter.Conditions
 		
 		[SerializeField]
 		[EnumFlagMask]
-		private TradingGoodType type = TradingGoodType.All;
+		private TradingGoodType type = (TradingGoodType)(-1);
 		
 		[SerializeField]
 		private Comparer comparer = Comparer.Greater;
@@ -33,7 +33,7 @@ namespace Caravan.Encounter.Conditions
 				{
 					TradingGood tradingGood = itemRecord.Item.GetExtension<TradingGood>();
 					
-					if (tradingGood)
+					if (tradingGood && (tradingGood.Type & type) == tradingGood.Type)
 					{
 						value += Mathf.RoundToInt(itemRecord.Price);
 					}

@@ -67,12 +67,12 @@ namespace Caravan.UI.Dialogs
             {
                 if (closeButton)
                 {
-                    UIEventListener.Get(closeButton).onClick += HandleCloseButtonClickedEvent;
+                    UIEventListener.Get(closeButton).onClick = HandleCloseButtonClickedEvent;
                 }
 
                 if (blocker)
                 {
-                    UIEventListener.Get(blocker).onClick += HandleBlockerClickedEvent;
+                    UIEventListener.Get(blocker).onClick = HandleBlockerClickedEvent;
                 }
 
                 if (PauseGameTime)

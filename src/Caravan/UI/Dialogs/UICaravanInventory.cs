@@ -27,12 +27,11 @@ namespace Caravan.UI.Dialogs {
         public override void UpdateData() {
             var markerRecord = CurrentCaravan.CurrentEncounterRecord as MarkerRecord;
             this.inventory.UpdateData(
-                inventory: this.CurrentCaravan.Inventory,
-                marker: markerRecord,
-                getCurrentItemCount: () => { return this.CurrentCaravan.Inventory.GetItemCount(false); },
-                getMaxItemCount: () => { return this.CurrentCaravan.GetMaxInventorySlots(); },
-                showNoInventorySpace: true,
-                realUpdate: true);
+                itemArray: this.CurrentCaravan.Inventory,
+                markerRecord: markerRecord,
+                itemCountGetter: () => { return this.CurrentCaravan.Inventory.GetItemCount(false); },
+                maxSlotsGetter: () => { return this.CurrentCaravan.GetMaxInventorySlots(); },
+                resetScroll: true);
         }
 
         private void HandleItemDroppedEvent(IDragDropContainer container, UICaravanDragDropItem dragDropItem) {
@@ -52,7 +51,7 @@ namespace Caravan.UI.Dialogs {
         private void HandleItemDragOverEvent(IDragDropContainer container, UICaravanDragDropItem dragDropItem) {
             dragDropItem.VisualMode = dragDropItem is UIInventoryItem
                 ? DragDropVisualMode.Move
-                : DragDropVisualMode.Forbidden;
+                : DragDropVisualMode.Rejected;
         }
     }
 }

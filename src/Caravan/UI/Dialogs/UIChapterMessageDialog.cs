@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using elbeRo.UI.Transition;
+using elbeRo;
 using Caravan.Extensions;
 
 namespace Caravan.UI.Dialogs

@@ -6,6 +6,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using elbeRo.Statemachine;
+using elbeRo;
 
 namespace Caravan.UI.Dialogs
 {

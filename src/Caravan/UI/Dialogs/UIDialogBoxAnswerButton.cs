@@ -3,7 +3,6 @@ using UnityEngine;
 using Caravan.DialogSystem;
 
 using elbeRo;
-using elbeRo.GameStateManagement; 
 
 namespace Caravan.UI.Dialogs {
     [AddComponentMenu("Caravan/UI/DialogBox Answer Button")]

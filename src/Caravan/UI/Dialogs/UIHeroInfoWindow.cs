@@ -464,7 +464,7 @@ namespace Caravan.UI.Dialogs
                             AbstractBuffComponent buffComp = buffComponents[i];
                             if (buffComp)
                             {
-                                buffComp.GetBuffValueDisplays(ref buffValues, hero);
+                                buffComp.GetBuffValueDisplays(ref buffValues, hero, null);
                             }
                         }
                         for (int i = 0; i < buffValues.Count; i++)
@@ -722,7 +722,7 @@ namespace Caravan.UI.Dialogs
             if (dragDropItem is UIInventoryItem)
             {
                 ItemRecord itemRecord = (dragDropItem as UIInventoryItem).Item;
-                if (itemRecord.ItemType == ItemType.Artifact && currentSubCaravan.GetHero().CanEquipItem(itemRecord) == EquipError.None)
+                if (itemRecord.ItemType == ItemType.Artifact && currentSubCaravan.GetHero().CanEquipItem(itemRecord) == ItemEquipError.None)
                 {
                     dragDropItem.VisualMode = DragDropVisualMode.Move;
                 }

@@ -500,7 +500,7 @@ namespace Caravan.UI.Dialogs
 			UIInventoryItem item = dragDropItem as UIInventoryItem ;
 			if(item)
 			{
-				dragDropItem.VisualMode = item.Item.CanBeDestroyed ? DragDropVisualMode.Attention : DragDropVisualMode.Reject;
+				dragDropItem.VisualMode = item.Item.CanBeDestroyed ? DragDropVisualMode.Move : DragDropVisualMode.Rejected;
 			}
 		}
 		

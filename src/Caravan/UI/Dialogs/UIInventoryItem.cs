@@ -1,3 +1,4 @@
+using Caravan.Encounter;
 using Caravan.ItemSystem;
 using Caravan.ItemSystem.Extensions;
 
@@ -96,7 +97,7 @@ namespace Caravan.UI.Dialogs
         {
             if (show && !InputHelper.IsInputAvailable())
             {
-                Agent agent = Item.Item.GetExtension<Agent>();
+                ItemSystem.Extensions.Agent agent = Item.Item.GetExtension<ItemSystem.Extensions.Agent>();
 
                 UIItemTooltip.Show(Item, sellingMarker);
             }

@@ -5,12 +5,9 @@ using Caravan.Encounter;
 using Caravan.Events.Caravan;
 using Caravan.GameTime;
 using Caravan.Graphics;
-using Caravan.Items;
 using Caravan.ItemSystem;
 using Caravan.Route;
-using Caravan.Timing;
 using Caravan.UI.Dialogs.Guild;
-using Caravan.UI.Dialogs.Quest;
 using Caravan.WorldMap;
 using elbeRo;
 using elbeRo.Serialization;
@@ -122,7 +119,7 @@ namespace Caravan.UI.Dialogs {
             var caravanRecord = LocalPlayer.Instance.CaravanController.Record;
             if (CurrentMarker == caravanRecord.CurrentEncounterRecord) { visitable = false; }
 
-            bool showStartTravelButton = caravanRecord.MovementState == MovementState.Static
+            bool showStartTravelButton = caravanRecord.MovementState == CaravanMovementState.InEncounter
                 && (MonoBehaviourSingleton<RouteManager>.Instance.State == RouteManager.SpawnState.Finish
                 || MonoBehaviourSingleton<RouteManager>.Instance.State == RouteManager.SpawnState.Failed)
                 && CurrentMarker.MarkerSettings != null;
@@ -258,7 +255,7 @@ namespace Caravan.UI.Dialogs {
         private void HandleStartTravelButtonClickEvent(GameObject button) {
             MarkerSettings targetMarker = CurrentMarker.MarkerSettings;
             CaravanRecord caravanRecord = LocalPlayer.Instance.CaravanController.Record;
-            if (caravanRecord.MovementState == MovementState.Static) {
+            if (caravanRecord.MovementState == CaravanMovementState.InEncounter) {
                 if (MonoBehaviourSingleton<RouteManager>.Instance.State == RouteManager.SpawnState.Finish
                     || MonoBehaviourSingleton<RouteManager>.Instance.State == RouteManager.SpawnState.Failed) {
                     if (targetMarker != null) {

@@ -11,7 +11,7 @@ namespace Caravan.UI.Dialogs {
         
         #region Public Methods
 
-		public void UpdateData(elbeRo.Serialization.SerializedSprite sprite, TradingGoodRarity rarity) {
+		public void UpdateData(SerializedSprite sprite, TradingGoodRarity rarity) {
             image.ApplySerializedSprite(sprite);
             UIShowTooltip tt = GetComponent<UIShowTooltip>();
 			if (tt)  {

@@ -44,8 +44,8 @@ namespace Caravan.UI.Dialogs {
         }
 
         private void OnClick() {
-            SkillActivationResult result = this.CurrentHero.ActivateSkill(this.CurrentSkill);
-            if (result == SkillActivationResult.Success) {
+            SkillError result = this.CurrentHero.ActivateSkill(this.CurrentSkill);
+            if (result == SkillError.None) {
                 this.activeSkill = this.CurrentHero.ActiveSkill;
             }
         }

@@ -7,7 +7,6 @@ using Caravan.Encounter;
 using Caravan.Extensions;
 using Caravan.ItemSystem;
 using Caravan.ItemSystem.Extensions;
-using Caravan.ItemSystem.Interaction;
 using elbeRo;
 using elbeRo.Extensions;
 using elbeRo.Serialization;

@@ -1,4 +1,5 @@
 using Caravan.Agent;
+using Caravan.Shared.Actions.UI;
 using elbeRo;
 using elbeRo.Statemachine;
 using UnityEngine;

@@ -2,6 +2,7 @@ using Caravan.Agent;
 using Caravan.Attributes;
 using Caravan.Rendering;
 using Caravan.Shared.Actions.Agent;
+using Caravan.Shared.Actions.UI;
 using elbeRo.Statemachine;
 using System;
 using UnityEngine;

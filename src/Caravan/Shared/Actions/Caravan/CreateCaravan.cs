@@ -105,7 +105,7 @@ namespace Caravan.Shared.Actions.Caravan
 				{
 					// Add to caravan
 					SubCaravanRecord sub;
-					if (record.AddHero(hero, out sub) == AddAgentResult.Success)
+					if (record.AddHero(hero, out sub) == CaravanError.None)
 					{
 						// Set credits of the first hero
 						if (i == 0)

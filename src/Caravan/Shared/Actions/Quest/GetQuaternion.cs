@@ -8,11 +8,11 @@ namespace Caravan.Shared.Actions.Quest
     public class GetQuaternion : AbstractQuestParameterAction
     {
         [SerializeField, Parameter(AllowedType = ParameterAttribute.Type.ParameterReference)]
-        private FloatParameter result;
+        private QuaternionParameter result;
 
         protected override void PerformAction(QuestRecord questRecord)
         {
-            this.result.Value = questRecord.GetFloat(this.parameter.hash);
+            this.result.Value = questRecord.GetQuaternion(this.parameter.hash);
         }
     }
 }

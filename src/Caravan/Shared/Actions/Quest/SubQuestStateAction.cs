@@ -1,5 +1,4 @@
 using Caravan.QuestSystem;
-using elbeRo.Serialization.Attributes;
 using elbeRo.Statemachine;
 using UnityEngine;
 

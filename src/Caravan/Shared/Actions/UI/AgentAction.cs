@@ -3,12 +3,13 @@ using Caravan.DialogSystem;
 using Caravan.Encounter;
 using Caravan.QuestSystem;
 using elbeRo.Statemachine;
+using elbeRo.Statemachine.Actions.UI;
 using UnityEngine;
 
 namespace Caravan.Shared.Actions.UI
 {
     [AddComponentMenu("")]
-    public class AgentAction : UIAction
+    public class AgentAction : AbstractUIAction
     {
         [SerializeField]
         private bool useRecordInstance = false;

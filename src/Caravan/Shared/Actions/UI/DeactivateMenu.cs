@@ -2,14 +2,14 @@ using Caravan.DialogSystem;
 using Caravan.Encounter;
 using Caravan.QuestSystem;
 using elbeRo;
-using elbeRo.Serialization.Attributes;
+using elbeRo.Statemachine.Actions.UI;
 using elbeRo.UI.Menu;
 using UnityEngine;
 
 namespace Caravan.Shared.Actions.UI
 {
     [AddComponentMenu("UI/Deactivate Menu")]
-    public class DeactivateMenu : MenuAction
+    public class DeactivateMenu : AbstractMenuAction
     {
         public override void OnStateEnter()
         {

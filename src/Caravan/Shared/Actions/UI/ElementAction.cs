@@ -1,11 +1,12 @@
 using Caravan.UI;
 using elbeRo.Statemachine;
+using elbeRo.Statemachine.Actions.UI;
 using UnityEngine;
 
 namespace Caravan.Shared.Actions.UI
 {
     [AddComponentMenu("")]
-    public class ElementAction : UIAction
+    public class ElementAction : AbstractUIAction
     {
         [SerializeField, HideInInspector]
         private string id;

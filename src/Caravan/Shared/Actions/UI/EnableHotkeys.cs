@@ -3,14 +3,14 @@ using Caravan.Encounter;
 using Caravan.QuestSystem;
 using Caravan.UI;
 using elbeRo;
-using elbeRo.Serialization.Attributes;
+using elbeRo.Statemachine.Actions.UI;
 using elbeRo.UI.Menu;
 using UnityEngine;
 
 namespace Caravan.Shared.Actions.UI
 {
     [AddComponentMenu("UI/Show HUD")]
-    public class EnableHotkeys : UIAction
+    public class EnableHotkeys : AbstractUIAction
     {
         [SerializeField]
         private bool enable;

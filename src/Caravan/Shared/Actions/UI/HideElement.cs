@@ -3,7 +3,6 @@ using Caravan.Encounter;
 using Caravan.QuestSystem;
 using Caravan.UI;
 using elbeRo;
-using elbeRo.Serialization.Attributes;
 using elbeRo.UI.Menu;
 using UnityEngine;
 

@@ -5,6 +5,7 @@ using Caravan.UI.Tooltip;
 using UnityEngine;
 using System;
 using elbeRo.Serialization;
+using elbeRo;
 
 namespace Caravan.UI.Dialogs.AuxTrader
 {

@@ -5,6 +5,8 @@ using Caravan.UI.GameMessages;
 using UnityEngine;
 using Caravan.GameTime;
 using elbeRo.Serialization;
+using elbeRo;
+using elbeRo.Extensions;
 
 namespace Caravan.UI.Dialogs.AuxTrader
 {
@@ -114,7 +116,7 @@ namespace Caravan.UI.Dialogs.AuxTrader
 
                     if (CurrentTrader.Inventory.RemoveItem(auxiliaryItem))
                     {
-                        if (subCaravanRecord.AddAgent(auxiliaryRecord) == SubCaravanRecord.AddError.None)
+                        if (subCaravanRecord.AddAgent(auxiliaryRecord) == CaravanError.None)
                         {
                             LocalPlayer.Instance.Record.TryRemoveCredits(price);
                         }

@@ -11,7 +11,6 @@ using Caravan.GameTime;
 using Zallelia.Dbtool;
 using elbeRo;
 using elbeRo.Serialization;
-using elbeRo.UI.NGUI;
 using UnityEngine;
 
 namespace Caravan.UI.Dialogs.Duel
@@ -330,7 +329,7 @@ namespace Caravan.UI.Dialogs.Duel
                     GameObjectPool.ReturnToPool(heroListItems[elbeRoLobalID].gameObject);
                 }
 
-                var heroes = LocalPlayer.Instance.Record.CaravanRecord.GetHeroes(HeroProfessionType.None);
+                var heroes = LocalPlayer.Instance.Record.CaravanRecord.GetHeroes((HeroProfessionType)~0);
 
                 for (int i = heroes.Count, elbeRoLobalID = 0; elbeRoLobalID < i; elbeRoLobalID++)
                 {
@@ -382,7 +381,7 @@ namespace Caravan.UI.Dialogs.Duel
             CurrentDuel.OnFinishedDuel += HandleFinishedDuelEvent;
             CurrentDuel.OnNextRoundStarted += HandleNextRoundStartedEvent;
 
-            DuelType type = this is UICombat ? DuelType.Combat : DuelType.Race;
+            DuelType type = this is UICombat ? DuelType.Combat : DuelType.Barter;
 
             IAgentView[] agentViews = playerContainer.GetInterfacesInChildren<IAgentView>();
 
@@ -496,7 +495,7 @@ namespace Caravan.UI.Dialogs.Duel
         protected virtual void OnFinishedDuel(DuelResult duelResult)
         {
             bool isMarkerEncounter = CurrentDuel.PlayerHeroRecord.CurrentEncounterRecord is MarkerRecord;
-            MusicManager.PlayMusic(isMarkerEncounter ? MusicManager.MusicType.DungeonMarkerDuel : MusicManager.MusicType.CaravanMarkerDuel);
+            MusicManager.PlayMusic(isMarkerEncounter ? MusicManager.MusicType.Marker : MusicManager.MusicType.Encounter);
 
             Hide();
         }

@@ -202,7 +202,7 @@ namespace Caravan.UI.Dialogs.Duel
             }
             else
             {
-                UIGenericTooltip.Show();
+                UIGenericTooltip.Show(null);
             }
         }
 

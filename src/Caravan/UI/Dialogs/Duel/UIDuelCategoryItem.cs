@@ -288,7 +288,7 @@ namespace Caravan.UI.Dialogs.Duel
             }
             else
             {
-                UIGenericTooltip.Show();
+                UIGenericTooltip.Show(null);
             }
         }
     }

@@ -88,7 +88,7 @@ namespace Caravan.UI.Dialogs.Duel
 
 				if (this.combatant == Combatant.Player)
 				{
-					if (this.dieColor == DieColor.Joker)
+					if (this.dieColor == DieColor.OffensiveOrAggressive)
 					{
 						value = this.duel.CurrentRound.CalculatePlayerResult(0);
 					}
@@ -103,7 +103,7 @@ namespace Caravan.UI.Dialogs.Duel
 				}
 				else
 				{
-					if (this.dieColor == DieColor.Joker)
+					if (this.dieColor == DieColor.OffensiveOrAggressive)
 					{
 						value = this.duel.CurrentRound.CalculateOpponentResult(0);
 					}
@@ -121,7 +121,7 @@ namespace Caravan.UI.Dialogs.Duel
 				{
 					if (this.combatant == Combatant.Player)
 					{
-						if (this.hoveredDie.Color == DieColor.Joker && this.dieColor == DieColor.Joker)
+						if (this.hoveredDie.Color == DieColor.OffensiveOrAggressive && this.dieColor == DieColor.OffensiveOrAggressive)
 						{
 							value += this.hoveredDie.Value;
 						}
@@ -140,7 +140,7 @@ namespace Caravan.UI.Dialogs.Duel
 					}
 					else
 					{
-						if (this.hoveredDie.Color == DieColor.Joker && this.dieColor == DieColor.DefensiveOrRational)
+						if (this.hoveredDie.Color == DieColor.OffensiveOrAggressive && this.dieColor == DieColor.DefensiveOrRational)
 						{
 							value -= this.hoveredDie.Value;
 						}
@@ -148,7 +148,7 @@ namespace Caravan.UI.Dialogs.Duel
 						{
 							value -= this.hoveredDie.Value;
 						}
-						else if (this.hoveredDie.Color == DieColor.GuileOrEmotional && this.dieColor == DieColor.Joker)
+						else if (this.hoveredDie.Color == DieColor.GuileOrEmotional && this.dieColor == DieColor.OffensiveOrAggressive)
 						{
 							value -= this.hoveredDie.Value;
 						}

@@ -322,7 +322,7 @@ namespace Caravan.UI.Dialogs.Guild {
 
         private List<HeroRecord> GetTrainableHeroes() {
             var guildManager = CurrentTrainer.Settings.GetBehaviour<TrainerProfession>();
-            var heroes = LocalPlayer.Instance.Record.CaravanRecord.GetHeroes();
+            var heroes = LocalPlayer.Instance.Record.CaravanRecord.GetHeroes((HeroProfessionType)~0);
             var count = heroes.Count;
             var heroList = new List<HeroRecord>();
             for (var i = 0; i < count; i++) {

@@ -139,7 +139,7 @@ namespace Caravan.UI.Dialogs.QuestLog
 				{
 					var stateRecord = questRecord.GetSubQuestStateRecordAt(i);
 					var state = questRecord.GetSubQuestState(stateRecord);
-					if (state && state.HasQuestLog && stateRecord.status != SubQuestStateStatus.Inactive)
+					if (state && state.HasQuestLog && stateRecord.status != SubQuestStateStatus.Pending)
 					{
 						var item = GameObjectPool.Instantiate(questDetailsItem, questDetailsTable.transform);
 						NGUITools.SetActive(item, true);

@@ -1,0 +1,10 @@
+namespace Caravan.Agent
+{
+    /// <summary>
+    /// The people an agent belongs to.
+    /// </summary>
+    public enum Culture
+    {
+        Nabateans
+    }
+}
