@@ -298,6 +298,7 @@ namespace Caravan
             // Register listeners.
             Singleton<EventSystem>.Instance.AddListener<HealthDrainEvent>(HandleHealthDrainEvent);
             Singleton<EventSystem>.Instance.AddListener<InventoryChangedEvent>(HandleInventoryChangedEvent);
+            Singleton<EventSystem>.Instance.AddListener<InventoryEvent>(HandleCaravanInventoryEvent);
             Singleton<EventSystem>.Instance.AddListener<BuffAddedEvent>(HandleBuffAddedEvent);
             Singleton<EventSystem>.Instance.AddListener<BuffRemovedEvent>(HandleBuffRemovedEvent);
 
@@ -530,6 +531,9 @@ namespace Caravan
             if (CurrentEncounter)
                 CurrentEncounter.OnResting(true);
 
+            // Save our movement state this ensures that we are resuming to the previous movement state later.
+            stateBeforeResting = Record.MovementState;
+
             // Prepare to rest.
             SetMovementState(CaravanMovementState.PrepareToRest);
 
@@ -537,9 +541,6 @@ namespace Caravan
                 {
                     // Update rest times.
                     restingFinishedTime = GameTimeManager.Instance.Time + restingTime;
-
-                    // Save our movement state this ensures that we are resuming to the previous movement state later.
-                    stateBeforeResting = Record.MovementState;
 
                     // Set the movement state.
                     SetMovementState(CaravanMovementState.Resting);
@@ -807,6 +808,7 @@ namespace Caravan
                         break;
                     }
                 case CaravanMovementState.Wandering:
+                case CaravanMovementState.QuickTravel:
                     {
                         // Increase caravans exhaustion.
                         Record.IncreaseExhaustion(GameSettings.ExhaustingPerDay * deltaTimeInDays);
@@ -862,6 +864,15 @@ namespace Caravan
         /// </summary>
         /// <param name="event">The event.</param>
         private void HandleInventoryChangedEvent(InventoryChangedEvent @event)
+        {
+            checkForOverload = true;
+        }
+
+        /// <summary>
+        /// Event is being called when an item was added to or removed from a caravan inventory.
+        /// </summary>
+        /// <param name="event">The event.</param>
+        private void HandleCaravanInventoryEvent(InventoryEvent @event)
         {
             checkForOverload = true;
         }
@@ -1516,6 +1527,7 @@ namespace Caravan
             // Unregister listeners.
             Singleton<EventSystem>.Instance.RemoveListener<HealthDrainEvent>(HandleHealthDrainEvent);
             Singleton<EventSystem>.Instance.RemoveListener<InventoryChangedEvent>(HandleInventoryChangedEvent);
+            Singleton<EventSystem>.Instance.RemoveListener<InventoryEvent>(HandleCaravanInventoryEvent);
             Singleton<EventSystem>.Instance.RemoveListener<BuffAddedEvent>(HandleBuffAddedEvent);
             Singleton<EventSystem>.Instance.RemoveListener<BuffRemovedEvent>(HandleBuffRemovedEvent);
 

@@ -92,6 +92,9 @@ namespace Caravan
 
 			IsInitialized = true;
 
+			// Each time cycle refreshes the economy: merchants restock, trainers offer new heroes
+			Singleton<EventSystem>.Instance.AddListener<GameTimeCycleEvent>(HandleGameTimeCycleEvent);
+
 			Singleton<EventSystem>.Instance.SendEvent<PostLoadingEvent>(e => { e.PlayerRecord = record; });
 
 			Singleton<EventSystem>.Instance.SendEvent<PlayerInitializedEvent>(e => { e.Player = this; });
@@ -106,9 +109,16 @@ namespace Caravan
 
 			CaravanManager.DestroyAllCaravans();
 
+			Singleton<EventSystem>.Instance.RemoveListener<GameTimeCycleEvent>(HandleGameTimeCycleEvent);
+
 			IsInitialized = false;
 			CaravanController = null;
 			Record = null;
+		}
+
+		private void HandleGameTimeCycleEvent(GameTimeCycleEvent gameTimeCycleEvent)
+		{
+			Record.WorldRecord.Agents.OnGameTimeCycle();
 		}
 
 		#endregion

@@ -628,7 +628,7 @@ namespace Caravan {
         bounds.Encapsulate(hero.Agent.GetWorldBounds());
       }
 
-      ForEachAgent(agent => bounds.Encapsulate(agent.Agent.GetWorldBounds()));
+      ForEachAgent(agent => { if (agent.Agent != null) bounds.Encapsulate(agent.Agent.GetWorldBounds()); });
 
       return bounds;
     }

@@ -14,6 +14,7 @@ namespace Caravan.Agent
   public class MerchantProfessionRecord : AgentBehaviourRecord
   {
     [SerializeField]
+    [DataMember]
     private EncounterRef homeMarker = new EncounterRef();
 
     public MerchantProfessionRecord(AgentRecord record, MarkerRecord homeMarker)

@@ -122,8 +122,12 @@ namespace Caravan.Profile
                     int index = profile.Index;
                     var deserialized = LoadProfileFromDisk(index);
 
-                    Singleton<ProfileManager>.Instance.playerProfiles[index] = deserialized;
-                    CurrentProfile = deserialized;
+                    // A profile that was never saved has no file: it is used as it is
+                    if (deserialized != null)
+                    {
+                        Singleton<ProfileManager>.Instance.playerProfiles[index] = deserialized;
+                        CurrentProfile = deserialized;
+                    }
                 }
 
                 // We have used this profile - mark the time

@@ -270,7 +270,7 @@ namespace UnityEngine {
             while (any) {
                 any = false;
                 foreach (MonoBehaviour mb in behaviours.ToArray()) {
-                    if (mb.destroyed || mb.started || !mb.awoken || !mb.enabled || !mb.owner.activeInHierarchy) continue;
+                    if (mb.destroyed || mb.started || !mb.awoken || !mb.enabled || !mb.owner.activeInHierarchy || DestroyDue(mb)) continue;
                     mb.started = true;
                     any = true;
                     object result = Messages.Call(mb, "Start");
@@ -278,6 +278,18 @@ namespace UnityEngine {
                     if (routine != null && !mb.destroyed && mb.owner.activeInHierarchy) Coroutines.Start(mb, routine, "Start");
                 }
             }
+        }
+
+        // An object destroyed in the frame it was made in (the host runs commands between frames) never starts.
+        static bool DestroyDue(MonoBehaviour mb) {
+            foreach (KeyValuePair<Object, float> entry in pendingDestroys) {
+                if (entry.Value > Time.time) continue;
+                if (ReferenceEquals(entry.Key, mb)) return true;
+                for (Transform t = mb.owner.transformComponent; t != null; t = t.parentTransform) {
+                    if (ReferenceEquals(entry.Key, t.gameObject)) return true;
+                }
+            }
+            return false;
         }
 
         static void CallAll(string message) {

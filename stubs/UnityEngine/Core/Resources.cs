@@ -425,6 +425,7 @@ namespace UnityEngine {
                 if (concrete == null || !type.IsAssignableFrom(concrete)) throw new ArgumentException("unknown or unfit type " + typeName.GetString());
             }
             object result = SerializedFields.NewInstance(concrete);
+            SerializedFields.FillNulls(result);
             Fill(result, e);
             return result;
         }

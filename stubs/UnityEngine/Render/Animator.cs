@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine: Animator (keeps its parameters and the state it was told to play; no state machine runs),
+// Stand-in for UnityEngine: Animator (keeps its parameters and the state it was told to play; no state machine runs;
+// root motion is a plain forward walk),
 // RuntimeAnimatorController, AnimatorStateInfo and AnimatorControllerParameterType.
 using System;
 using System.Collections.Generic;
@@ -65,7 +66,9 @@ namespace UnityEngine {
         public float speed { get { return m_Speed; } set { m_Speed = value; } }
         public bool isInitialized { get { return m_Controller != null; } }
         public int layerCount { get { return 1; } }
-        public Vector3 deltaPosition { get { return Vector3.zero; } }
+        /// <summary>The root motion of the frame: with applyRootMotion on, the played animation moves the object forward
+        /// (along transform.right) at the playback speed in meters per second; otherwise zero.</summary>
+        public Vector3 deltaPosition { get { return m_ApplyRootMotion && isActiveAndEnabled ? transform.right * (m_Speed * Time.deltaTime) : Vector3.zero; } }
         public Quaternion deltaRotation { get { return Quaternion.identity; } }
 
         /// <summary>The CRC-32 of the name, as Unity computes it.</summary>

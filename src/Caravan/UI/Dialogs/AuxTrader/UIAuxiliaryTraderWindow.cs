@@ -116,9 +116,15 @@ namespace Caravan.UI.Dialogs.AuxTrader
 
                     if (CurrentTrader.Inventory.RemoveItem(auxiliaryItem))
                     {
+                        LocalPlayer.Instance.Record.AddAgent(auxiliaryRecord);
                         if (subCaravanRecord.AddAgent(auxiliaryRecord) == CaravanError.None)
                         {
                             LocalPlayer.Instance.Record.TryRemoveCredits(price);
+                        }
+                        else
+                        {
+                            LocalPlayer.Instance.Record.RemoveAgent(auxiliaryRecord);
+                            CurrentTrader.Inventory.AddItem(auxiliaryItem);
                         }
                     }
                     else

@@ -424,7 +424,10 @@ namespace Caravan.UI.Dialogs.Duel
             NGUITools.SetActive(playerSelectionContainer, false);
             NGUITools.SetActive(duelContainer, true);
 
-            GameTimeManager.Instance.PauseGameTime(false);
+            if (pausedGameTime)
+            {
+                GameTimeManager.Instance.PauseGameTime(false);
+            }
             pausedGameTime = false;
 
             StartNextRound();

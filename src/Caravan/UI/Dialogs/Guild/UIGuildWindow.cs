@@ -283,6 +283,7 @@ namespace Caravan.UI.Dialogs.Guild {
                                 break;
                             default:
                                 LocalPlayer.Instance.Record.RemoveAgent(agentRecord);
+                                CurrentTrainer.Inventory.AddItem(itemRecord);
                                 break;
                         }
                     }
