@@ -8,12 +8,10 @@ using Caravan.Audio;
 using Caravan.Duel;
 using Caravan.Encounter;
 using Caravan.GameTime;
-using Caravan.ItemSystem;
 using Caravan.Shared.Actions.UI;
 using Caravan.Trading;
 using Caravan.UI.Dialogs.Duel;
 using UnityEngine;
-using Object = UnityEngine.Object;
 
 namespace Caravan.Host
 {
@@ -522,8 +520,8 @@ namespace Caravan.Host
                 && ((swapWithOpponent && fromPlayer != toPlayer && fromIndex == toIndex) || (swapWithSelf && toPlayer == Combatant.Player));
             if (!fromAllowed || !toAllowed)
             {
-                // The skill is spent; the screen waits for categories it allows
-                Host.Print("The skill swaps " + (swapWithSelf ? "two of your categories" : "") + (swapWithSelf && swapWithOpponent ? " or " : "") + (swapWithOpponent ? "a category with the opponent's same one" : "") + ": 'swap' again with those.");
+                // The skill is active; the screen waits for two categories it highlights
+                Host.Print("Those cannot be swapped" + (swapWithSelf ? "; two of yours can" : "") + (swapWithOpponent ? "; one of yours with the opponent's same one can" : "") + ". Type 'swap' with those.");
                 return;
             }
 
@@ -534,8 +532,8 @@ namespace Caravan.Host
             PrintRound();
         }
 
-        // While the swap skill waits for categories (after a refused pair) the next 'swap' picks them without a new
-        // activation, as further clicks on the screen would
+        // The skill button (UISkillItem.OnClick -> HeroRecord.ActivateSkill) for the first unlocked skill of the hero with
+        // the action; while the swap skill waits for its categories, the next 'swap' only clicks them
         private static bool ActivateDuelSkill<T>(AbstractDuel duel, out T action) where T : SkillAction
         {
             action = null;

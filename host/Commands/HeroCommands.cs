@@ -118,7 +118,7 @@ namespace Caravan.Host
                 if (skill)
                 {
                     string state = !hero.IsSkillUnlocked(i) ? "locked until rank " + GameSettings.GetSkillUnlockRank(i)
-                        : hero.ActiveSkill != null && hero.ActiveSkill.SkillSettingsId == skill.Id ? "active, " + hero.ActiveSkill.TimeLeft.GetLocalizedShort() + " left"
+                        : hero.ActiveSkill != null && hero.ActiveSkill.SkillSettingsId == skill.Id ? "active, " + Left(hero.ActiveSkill.TimeLeft) + " left"
                         : "ready";
                     skills.Add(string.Format("{0}. {1} ({2})", i + 1, Localizer.Get(skill.Name), state));
                 }
@@ -253,7 +253,7 @@ namespace Caravan.Host
                 Host.Print(Localizer.Get(skill.Name) + " cannot be used: " + error + ".");
                 return;
             }
-            Host.Print(hero.GetLocalizedAgentName() + " uses " + Localizer.Get(skill.Name) + "; ready again in " + hero.ActiveSkill.TimeLeft.GetLocalizedShort() + ".");
+            Host.Print(hero.GetLocalizedAgentName() + " uses " + Localizer.Get(skill.Name) + "; ready again in " + Left(hero.ActiveSkill.TimeLeft) + ".");
         }
 
         // UIHeroItem / UIBuffItem tooltips: the buffs that affect each hero, their values (GetBuffValueDisplays) and time left
@@ -296,8 +296,11 @@ namespace Caravan.Host
                 {
                     component.GetBuffValueDisplays(ref values, hero, buff.GetBuffComponentRecord(component));
                 }
-                string time = buff.Settings.Execution == BuffExecution.Duration ? ", " + (buff.EndTime - now).GetLocalizedShort() + " left" : "";
-                lines.Add(Localizer.Get(buff.Settings.Name) + " (" + Values(values) + time + ")");
+                if (buff.Settings.Execution == BuffExecution.Duration)
+                {
+                    values.Add(new BuffValueDisplay { labelLocaId = "left", value = Left(buff.EndTime - now) });
+                }
+                lines.Add(Localizer.Get(buff.Settings.Name) + (values.Count > 0 ? " (" + Values(values) + ")" : ""));
             }
             Host.Print(string.Format("  {0}: {1}", hero.GetLocalizedAgentName(), lines.Count > 0 ? string.Join(", ", lines) : "no buffs"));
         }
@@ -485,6 +488,12 @@ namespace Caravan.Host
         {
             List<string> names = agents.ConvertAll(a => a.GetLocalizedAgentName() + " " + a.Health + "/" + a.MaxHealth);
             return names.Count > 0 ? string.Join(", ", names) : "-";
+        }
+
+        // Game time as hours and minutes
+        private static string Left(CaravanTime time)
+        {
+            return string.Format("{0}h {1:00}m", time.Days * 24 + time.Hours, time.Minutes);
         }
 
         private static string Values(List<BuffValueDisplay> values)

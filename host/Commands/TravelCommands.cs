@@ -165,12 +165,15 @@ namespace Caravan.Host
                 return;
             }
 
-            routeManager.GenerateRoute(routeManager.StartMarker.MarkerRecord.MarkerSettings, targetMarker);
-            if (routeManager.State == RouteManager.SpawnState.Failed)
+            // UIMarkerInfoDialog.UpdateTravelInfo hides the buttons when there is no path to the marker
+            List<WorldMapMarker> path = GameSettings.WorldMap.GetPath(CurrentStartMarker(), targetMarker);
+            if (path == null || path.Count == 0 || CurrentStartMarker() == targetMarker)
             {
-                Host.Print("No route to " + MarkerName(targetMarker) + ".");
+                Host.Print("The start travel button is not shown: no route from " + MarkerName(CurrentStartMarker()) + " to " + MarkerName(targetMarker) + ".");
                 return;
             }
+
+            routeManager.GenerateRoute(routeManager.StartMarker.MarkerRecord.MarkerSettings, targetMarker);
             LocalPlayer.Instance.LeaveEncounterAndWander(routeManager.CurrentRoutes.ToArray());
 
             Host.Print("Travel to " + MarkerName(targetMarker) + " started: " + FullDistance() + ", about " + LocalPlayer.Instance.CaravanController.TravelDuration.GetLocalized() + ".");

@@ -11,6 +11,7 @@ namespace Caravan.Buffs
     {
         [SerializeField, DataMember] private string componentGuid;
         [DataMember, SerializeField] private AgentRef target;
+        [DataMember, SerializeField] private bool applied;
 
         public BuffComponentRecord(AbstractBuffComponent component)
         {
@@ -28,6 +29,16 @@ namespace Caravan.Buffs
         {
             get { return target != null ? target.Record : null; }
             set { target = (AgentRef) value; }
+        }
+
+        /// <summary>
+        /// Whether a one-shot component has taken its effect; saved, so that a loaded buff does not take it again.
+        /// </summary>
+        [IgnoreDataMember]
+        public bool Applied
+        {
+            get { return applied; }
+            set { applied = value; }
         }
     }
 }

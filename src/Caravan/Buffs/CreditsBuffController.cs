@@ -10,9 +10,6 @@ namespace Caravan.Buffs
         // Settings
         private CreditsBuffComponent creditsSettings;
 
-        // Buff already applied
-        private bool applied;
-
         // Affected player
         private PlayerRecord affectedPlayer;
 
@@ -52,7 +49,7 @@ namespace Caravan.Buffs
         // Update this buff component
         protected override void UpdateInternal(AgentRecord agent)
         {
-            if (!applied)
+            if (!componentRecord.Applied)
             {
                 if (affectedPlayer)
                 {
@@ -89,7 +86,7 @@ namespace Caravan.Buffs
                     }
                 }
 
-                applied = true;
+                componentRecord.Applied = true;
             }
         }
 

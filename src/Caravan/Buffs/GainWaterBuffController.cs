@@ -12,9 +12,6 @@ namespace Caravan.Buffs
         // Settings
         private GainWaterBuffComponent waterSettings;
 
-        // Buff already applied
-        private bool applied;
-
         private CaravanRecord affectedCaravan;
 
         public GainWaterBuffController(BuffRecord buffRecord, GainWaterBuffComponent settings, BuffComponentRecord componentRecord) : base(buffRecord, settings, componentRecord)
@@ -49,7 +46,7 @@ namespace Caravan.Buffs
         // Update this buff component
         protected override void UpdateInternal(AgentRecord agent)
         {
-            if (!applied)
+            if (!componentRecord.Applied)
             {
                 if (affectedCaravan)
                 {
@@ -64,7 +61,7 @@ namespace Caravan.Buffs
                     }
                 }
 
-                applied = true;
+                componentRecord.Applied = true;
             }
         }
 

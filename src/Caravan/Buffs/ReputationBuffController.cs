@@ -11,9 +11,6 @@ namespace Caravan.Buffs
         // Settings
         private ReputationBuffComponent reputationSettings;
 
-        // Buff already applied
-        private bool applied;
-
         // Affected marker
         private MarkerRecord affectedMarker;
 
@@ -53,7 +50,7 @@ namespace Caravan.Buffs
         // Update this buff component
         protected override void UpdateInternal(AgentRecord agent)
         {
-            if (!applied)
+            if (!componentRecord.Applied)
             {
                 if (affectedMarker)
                 {
@@ -68,7 +65,7 @@ namespace Caravan.Buffs
                     }
                 }
 
-                applied = true;
+                componentRecord.Applied = true;
             }
         }
 

@@ -6,7 +6,6 @@ namespace Caravan.Buffs
     {
         private XPBuffComponent xpSettings;
         private AgentRecord affectedAgent;
-        private bool applied = false;
 
         public XPBuffController(BuffRecord buffRecord, XPBuffComponent settings, BuffComponentRecord componentRecord) 
             : base(buffRecord, settings, componentRecord)
@@ -36,14 +35,14 @@ namespace Caravan.Buffs
 
         protected override void UpdateInternal(AgentRecord agent)
         {
-            if (!applied)
+            if (!componentRecord.Applied)
             {
                 if (agent is HeroRecord)
                 {
                     (agent as HeroRecord).AddExperience(xpSettings.Amount, true);
                 }
 
-                applied = true;
+                componentRecord.Applied = true;
             }
         }
 

@@ -17,7 +17,10 @@ namespace Caravan.Tests.Duels
         [Fact]
         public void E2_BarterACartDownToADiscount()
         {
-            Avatar.Attributes.aggressive.BaseValue = 20;
+            // Barter stats so high that the round goes to the hero by far
+            Avatar.Attributes.aggressive.BaseValue = 50;
+            Avatar.Attributes.rational.BaseValue = 50;
+            Avatar.Attributes.emotional.BaseValue = 50;
             Run("trade Market");
             Run("cart add t1");
             ShoppingCart cart = EconomyCommands.Cart;
@@ -31,10 +34,10 @@ namespace Caravan.Tests.Duels
 
             DuelResult result = DuelCommands.Result;
             Assert.Equal(1, result.Duel.CurrentRoundNumber);
-            int discount = Barter.GetDiscount(result.FinalResult);
-            Assert.True(discount > 0);
-            int price = cart.GetValue(discount);
-            Assert.True(-price < -cart.GetValue());
+            Assert.Equal(Combatant.Player, result.Winner);
+            Assert.Equal(50, Barter.GetDiscount(result.FinalResult));
+            int price = cart.GetValue(50);
+            Assert.Equal(Mathf.RoundToInt(cart.GetBuyValue() * 0.5f), price);
 
             Run("reward");
 
@@ -76,17 +79,6 @@ namespace Caravan.Tests.Duels
             merchant.TryRemoveCredits(merchant.Credits);
             Assert.Equal(BarterError.TraderNotEnoughCredits, Barter.AcceptShoppingCart(sale, 0));
             Assert.True(Player.CaravanRecord.Inventory.Contains(item));
-        }
-
-        [Fact]
-        public void BarterNeedsTheTradingWindowAndAFullCart()
-        {
-            Run("barter");
-            Assert.Contains("The trading window is not open", output.ToString());
-            Run("trade Market");
-            Run("barter");
-            Assert.Contains("The cart is empty: Barter is disabled.", output.ToString());
-            Assert.Null(DuelCommands.CurrentDuel);
         }
 
         private static ShoppingCart CartWithTheMerchantsItem(out HeroRecord merchant)

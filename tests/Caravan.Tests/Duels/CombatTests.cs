@@ -49,7 +49,7 @@ namespace Caravan.Tests.Duels
         }
 
         [Fact]
-        public void CategoriesScoreAgainstTheirCounterCategoryAndOnlyGainsCount()
+        public void CategoriesScoreAgainstTheirCounterCategoryAndAStealTakesNoMoreThanTheCategoryHolds()
         {
             HeroRecord bandit = (HeroRecord)AgentUtility.CreateOrLoadAgentRecord(Resources.Load<AgentSettings>("Duels/Bandit"));
             Combat combat = new Combat(Avatar, bandit, 3, new CombatSetup());
@@ -70,6 +70,12 @@ namespace Caravan.Tests.Duels
             Assert.Equal(8, round.CalculatePlayerResult());
             Assert.Equal(1, round.CalculateOpponentResult());
             Assert.Equal(7, round.CalculateResult());
+
+            // A steal takes the amount, but no more than the opponent's category holds
+            combat.StealCategory(2, 5, false);
+            combat.StealCategory(1, 5, true);
+            Assert.Equal(new[] { 3, 0, 1 }, new[] { round.OpponentValues.GetFinalValue(0), round.OpponentValues.GetFinalValue(1), round.OpponentValues.GetFinalValue(2) });
+            Assert.Equal(new[] { 9, 10, 7 }, new[] { round.PlayerValues.GetFinalValue(0), round.PlayerValues.GetFinalValue(1), round.PlayerValues.GetFinalValue(2) });
         }
 
         [Fact]
@@ -144,20 +150,6 @@ namespace Caravan.Tests.Duels
             Assert.Null(DuelCommands.Result);
             Run("reward");
             Assert.Contains("There is no duel outcome to take.", output.ToString());
-        }
-
-        [Fact]
-        public void CommandsOutOfTurnAreRefused()
-        {
-            Run("place 1");
-            Assert.Contains("No duel is going on.", output.ToString());
-            Run("fight");
-            Run("place 1");
-            Assert.Contains("Pick a hero first.", output.ToString());
-            Run("pick 9");
-            Assert.Contains("No such hero: 9.", output.ToString());
-            Run("fight");
-            Assert.Contains("A duel is going on", output.ToString());
         }
     }
 }

@@ -19,7 +19,7 @@ namespace Caravan.Tests.Heroes
             Caravan.Host.Host.Boot("/work/main/src/Resources", dataPath);
             foreach (string line in File.ReadAllLines("/tmp/heroes-script.txt"))
             {
-                writer.WriteLine("> " + line);
+                writer.WriteLine("> " + line); if (line.StartsWith("#seed")) { UnityEngine.Random.InitState(int.Parse(line.Substring(6))); continue; }
                 Caravan.Host.Host.Execute(line); UnityEngine.Engine.Step(1f/60f);
             }
             output.WriteLine(writer.ToString());

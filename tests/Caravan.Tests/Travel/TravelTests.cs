@@ -131,6 +131,8 @@ namespace Caravan.Tests.Travel
             // Gerasa's condition: closed until Bosra was visited; then reached over Bosra
             Assert.Empty(map.GetPath(Marker("marker-petra"), Marker("marker-gerasa")));
             Assert.Contains("No route from Petra.", Run("marker Gerasa"));
+            Assert.Contains("The start travel button is not shown: no route", Run("travel Gerasa"));
+            Assert.True(At("marker-petra"));
             EncounterUtility.CreateOrLoadRecord(Marker("marker-bosra")).NumVisits = 1;
             Assert.Equal(3, map.GetPath(Marker("marker-petra"), Marker("marker-gerasa")).Count);
 
@@ -218,14 +220,20 @@ namespace Caravan.Tests.Travel
         public void B4_TravelDrinksTheEmptiestWaterskinAndTires()
         {
             Run("travel Bosra");
-            RunUntil(() => Caravan.GetWaterInWaterskins() <= 8, 200f);
+            RunUntil(() => Caravan.MovementState == CaravanMovementState.QuickTravel, 60f);
+            float exhaustion = Caravan.Exhaustion;
+            CaravanTime start = GameTimeManager.Instance.Time;
+            RunUntil(() => GameTimeManager.Instance.Time - start >= 1440f, 100f);
+
+            // A day of travel tires by the exhaustion per day
+            Assert.Equal(exhaustion + GameSettings.ExhaustingPerDay, Caravan.Exhaustion, 2);
 
             // The skin drunk from first stays the emptiest: one full, one drunk from
             List<WaterskinItemRecord> skins = new List<WaterskinItemRecord>();
             Caravan.GetWaterskins(ref skins);
             skins.Sort((a, b) => a.WaterAmount.CompareTo(b.WaterAmount));
+            Assert.True(Caravan.GetWaterInWaterskins() < 10);
             Assert.Equal(new[] { Caravan.GetWaterInWaterskins() - 5, 5 }, skins.ConvertAll(s => s.WaterAmount));
-            Assert.True(Caravan.Exhaustion > 0f);
 
             // Exhaustion doubles the water use at its maximum
             float rested = Caravan.GetWaterConsumption(1f, 0f);
