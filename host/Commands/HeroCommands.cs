@@ -309,13 +309,19 @@ namespace Caravan.Host
 
         #region Groups
 
-        // UIHeroItem.HandleItemDroppedEvent (a UIAgentItem of the hero info window dropped on another hero medal)
+        // UIHeroItem.HandleItemDroppedEvent (a UIAgentItem of the hero info window, draggable unless CanLeaveGroup says no,
+        // dropped on another hero medal)
         private static void Assign(string[] args)
         {
             AgentRecord agentRecord = FindMember(args[0]);
             HeroRecord hero = agentRecord ? FindHero(args[1]) : null;
             if (!hero)
             {
+                return;
+            }
+            if (!CanLeaveGroup(agentRecord))
+            {
+                Host.Print(agentRecord.GetLocalizedAgentName() + " cannot leave " + agentRecord.GetHero().GetLocalizedAgentName() + "'s group.");
                 return;
             }
 
@@ -386,7 +392,7 @@ namespace Caravan.Host
             {
                 return;
             }
-            if (agentRecord.IsQuestMember || agentRecord.GetHero().IsQuestMember)
+            if (!CanLeaveGroup(agentRecord))
             {
                 Host.Print(agentRecord.GetLocalizedAgentName() + " cannot be dismissed.");
                 return;
@@ -403,6 +409,13 @@ namespace Caravan.Host
         #endregion
 
         #region Helpers
+
+        // UIAgentItem.ShouldShowDismissButton / IsDraggable: not a quest member, nor in the group of one
+        private static bool CanLeaveGroup(AgentRecord agentRecord)
+        {
+            HeroRecord hero = agentRecord.GetHero();
+            return !agentRecord.IsQuestMember && !(hero && hero.IsQuestMember);
+        }
 
         private static CaravanRecord GetCaravan()
         {
