@@ -68,6 +68,8 @@ namespace Caravan.Host
             TravelCommands.Register();
             EconomyCommands.Register();
             HeroCommands.Register();
+            StoryCommands.Register();
+            ScreenCommands.Register();
 
             Engine.Step();
         }

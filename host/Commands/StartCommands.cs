@@ -8,6 +8,7 @@ using Caravan.GameTime;
 using Caravan.ItemSystem;
 using Caravan.Profile;
 using Caravan.Utilities;
+using elbeRo.UI.Menu;
 using UnityEngine;
 
 namespace Caravan.Host
@@ -59,6 +60,7 @@ namespace Caravan.Host
                 Host.Print("Cannot start: " + error);
                 return;
             }
+            ShowHud();
             Host.Print("New game in slot " + slot + ".");
             PrintStatus();
         }
@@ -72,8 +74,10 @@ namespace Caravan.Host
                 Host.Print("No saved game to continue.");
                 return;
             }
+            HideHud();
             if (ProfileManager.LoadProfile(profile, true))
             {
+                ShowHud();
                 Host.Print("Continued the game of slot " + profile.Index + ".");
                 PrintStatus();
             }
@@ -83,8 +87,10 @@ namespace Caravan.Host
         private static void Load(string[] args)
         {
             int slot = int.Parse(args[0], CultureInfo.InvariantCulture);
+            HideHud();
             if (ProfileManager.LoadProfile(slot))
             {
+                ShowHud();
                 Host.Print("Loaded the game of slot " + slot + ".");
                 PrintStatus();
             }
@@ -142,8 +148,10 @@ namespace Caravan.Host
         private static void Checkpoint(string[] args)
         {
             PlayerProfile profile = ProfileManager.CurrentProfile;
+            HideHud();
             if (ProfileManager.LoadProfile(profile, true))
             {
+                ShowHud();
                 Singleton<EventSystem>.Instance.SendEvent<GameLoadedEvent>(null);
                 Host.Print("Last checkpoint loaded.");
                 PrintStatus();
@@ -158,10 +166,12 @@ namespace Caravan.Host
         // loading screen the player is shut down
         private static void Menu(string[] args)
         {
+            HideHud();
             if (LocalPlayer.Instance.IsInitialized)
             {
                 LocalPlayer.Instance.Shutdown();
             }
+            MonoBehaviourSingleton<MenuManager>.Instance.ActivateMenu("MainMenu", null, MenuDeactivationType.Deactivate);
             // UIMainMenu.OnEnable: Continue and Load are offered when there is a latest profile
             Host.Print("Main menu: " + (ProfileManager.GetLatestProfile() != null ? "continue, load, new, quit" : "new, quit"));
         }
@@ -188,6 +198,19 @@ namespace Caravan.Host
         {
             GameUtilities.QuitGame(false);
             Host.Print("Bye.");
+        }
+
+        // UIMainMenu / UIProfileSelection, once the game is loaded: the HUD replaces the menus
+        private static void ShowHud()
+        {
+            MonoBehaviourSingleton<MenuManager>.Instance.ActivateMenu("HUD", null, MenuDeactivationType.Deactivate);
+        }
+
+        // GameUtilities.LoadLastCheckpoint / ExitToMainMenu: the HUD listens to the player's records, so it is switched
+        // off while they are replaced
+        private static void HideHud()
+        {
+            MonoBehaviourSingleton<MenuManager>.Instance.DeactivateMenuImmediately("HUD");
         }
 
         private static AgentSettings FindAvatar(string nameOrNumber)

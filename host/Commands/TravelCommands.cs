@@ -5,6 +5,7 @@ using Caravan.Encounter;
 using Caravan.GameTime;
 using Caravan.Graphics;
 using Caravan.Route;
+using Caravan.UI;
 using Caravan.UI.Dialogs;
 using Caravan.WorldMap;
 using elbeRo;
@@ -31,8 +32,8 @@ namespace Caravan.Host
             Host.Register("ok", "ok - clicks the first button of the message box shown", Ok);
             Host.Register("skip", "skip - warps the caravan to the next encounter of the route", Skip);
             Host.Register("refill", "refill - clicks the water point of the marker the caravan is at", Refill);
-            Host.Register("encounters", "encounters - the random encounters that can appear on the map now", Encounters);
-            Host.Register("spawn", "spawn <name> - clicks a random encounter on the map: it is spawned on the route ahead", Spawn);
+            Host.Register("encounters", "encounters - the random encounters that can appear on the map now and those shown on it", Encounters);
+            Host.Register("spawn", "spawn [number] - clicks a random encounter shown on the map: it is spawned on the route ahead", Spawn);
             Host.Register("trip", "trip - the caravan's movement, travel progress, time, water and exhaustion", args => PrintTrip());
 
             // The message box is a screen of the scene that CaravanController opens (e.g. when resting is done): its
@@ -311,7 +312,8 @@ namespace Caravan.Host
         }
 
         // RouteManager.UpdateRandomEncounters: the random encounters of the EncounterDatabase that validate; the HUD's
-        // map shows one of them within the caravan's sight radius once in each random encounter interval
+        // map (UIMapView.CreateRandomEncounterIndicator) shows one of them within the caravan's sight radius once in each
+        // random encounter interval, until it leaves the sight radius or its lifetime ends (UIRandomEncounterIndicator)
         private static void Encounters(string[] args)
         {
             if (!RequirePlayer())
@@ -327,9 +329,11 @@ namespace Caravan.Host
             {
                 Host.Print("  " + settings.name + " (" + settings.Type + ")");
             }
+            int shown = ShownRandomEncounters().Count;
+            Host.Print(shown == 0 ? "None is shown on the map." : shown + " shown on the map (type 'spawn' to click one).");
         }
 
-        // UIRandomEncounterIndicator.HandleClicked -> RouteManager.SpawnRandomEncounter
+        // A click on a UIRandomEncounterIndicator of the map: HandleClicked -> RouteManager.SpawnRandomEncounter
         private static void Spawn(string[] args)
         {
             if (!RequirePlayer())
@@ -337,13 +341,15 @@ namespace Caravan.Host
                 return;
             }
 
-            RandomEncounterSettings settings = AvailableRandomEncounters().Find(s => string.Equals(s.name, args[0], StringComparison.OrdinalIgnoreCase));
-            if (!settings)
+            List<UIRandomEncounterIndicator> shown = ShownRandomEncounters();
+            int number = args.Length > 0 ? int.Parse(args[0], CultureInfo.InvariantCulture) : 1;
+            if (number < 1 || number > shown.Count)
             {
-                Host.Print("No random encounter '" + args[0] + "' can appear now.");
+                Host.Print("No random encounter " + number + " is shown on the map.");
                 return;
             }
 
+            // The indicator takes the click while the caravan quick travels
             CaravanRecord caravan = LocalPlayer.Instance.Record.CaravanRecord;
             if (caravan.MovementState != CaravanMovementState.QuickTravel || !caravan.IsAlive)
             {
@@ -351,8 +357,8 @@ namespace Caravan.Host
                 return;
             }
 
-            MonoBehaviourSingleton<RouteManager>.Instance.SpawnRandomEncounter(settings);
-            Host.Print(settings.name + " is ahead on the route.");
+            UICamera.Notify(shown[number - 1].gameObject, "OnClick", null);
+            Host.Print("The random encounter is ahead on the route.");
             PrintTrip();
         }
 
@@ -429,6 +435,14 @@ namespace Caravan.Host
                 }
             }
             return result;
+        }
+
+        /// <summary>
+        /// The random encounter indicators that the map shows (pooled ones are inactive).
+        /// </summary>
+        private static List<UIRandomEncounterIndicator> ShownRandomEncounters()
+        {
+            return new List<UIRandomEncounterIndicator>(UnityEngine.Object.FindObjectsOfType<UIRandomEncounterIndicator>());
         }
 
         private static string FullDistance()

@@ -9,6 +9,7 @@ using Caravan.GameTime;
 using Caravan.Graphics;
 using Caravan.ItemSystem.Extensions;
 using Caravan.Route;
+using Caravan.UI;
 using Caravan.UI.Dialogs;
 using Caravan.WorldMap;
 using elbeRo.Database;
@@ -311,15 +312,31 @@ namespace Caravan.Tests.Travel
         }
 
         [Fact]
-        public void B7_AClickedRandomEncounterIsReachedOnTheRoute()
+        public void B7_RandomEncountersAppearOnTheMapExpireAndAClickedOneIsReachedOnTheRoute()
         {
             Assert.Contains("Sandstorm (NaturalPhenomenon)", Run("encounters"));
-            Assert.Contains("while the caravan quick travels", Run("spawn Sandstorm"));
+            Assert.Contains("No random encounter 1 is shown", Run("spawn"));
 
+            // The HUD's map shows one within the sight radius after an interval of quick travel
             Run("travel Bosra");
-            RunUntil(() => Caravan.MovementState == CaravanMovementState.QuickTravel, 60f);
+            CaravanTime start = GameTimeManager.Instance.Time;
+            RunUntil(() => ShownRandomEncounters().Length > 0, 120f);
+            UIRandomEncounterIndicator first = ShownRandomEncounters()[0];
+            CaravanTime shown = GameTimeManager.Instance.Time;
+            Assert.True((shown - start).TotalHours >= GameSettings.RandomEncounterInterval.min);
+            Transform caravanIndicator = first.transform.parent.Find("Caravan");
+            Assert.True(((Vector2)(first.transform.localPosition - caravanIndicator.localPosition)).magnitude <= Caravan.GetSightRadius());
+            Assert.Contains("1 shown on the map", Run("encounters"));
+
+            // It fades after its lifetime
+            RunUntil(() => !first.gameObject.activeSelf, 120f);
+            Assert.True((GameTimeManager.Instance.Time - shown).TotalHours >= GameSettings.RandomEncounterLifetime.min);
+
+            // A click spawns the next one on the route ahead
+            RunUntil(() => ShownRandomEncounters().Length > 0, 120f);
+            Frames(30);
             float distance = LocalPlayer.Instance.CaravanController.TravelDistance;
-            Run("spawn Sandstorm");
+            Assert.Contains("ahead on the route", Run("spawn"));
             RunUntil(() => Caravan.MovementState == CaravanMovementState.InEncounter, 60f);
             Assert.Equal("random-sandstorm", Caravan.CurrentEncounterRecord.EncounterSettings.Id);
 
@@ -328,6 +345,11 @@ namespace Caravan.Tests.Travel
             RunUntil(() => Caravan.MovementState == CaravanMovementState.QuickTravel, 60f);
             Assert.True(LocalPlayer.Instance.CaravanController.TravelDistance >= distance);
             Assert.Equal(RouteManager.SpawnState.Route, Routes.State);
+        }
+
+        private static UIRandomEncounterIndicator[] ShownRandomEncounters()
+        {
+            return UnityEngine.Object.FindObjectsOfType<UIRandomEncounterIndicator>();
         }
 
         [Fact]
