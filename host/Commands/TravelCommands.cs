@@ -358,6 +358,11 @@ namespace Caravan.Host
             }
 
             UICamera.Notify(shown[number - 1].gameObject, "OnClick", null);
+            if (caravan.MovementState == CaravanMovementState.QuickTravel)
+            {
+                Host.Print("The random encounter takes no click while it fades in or out.");
+                return;
+            }
             Host.Print("The random encounter is ahead on the route.");
             PrintTrip();
         }

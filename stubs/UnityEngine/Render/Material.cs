@@ -66,6 +66,11 @@ namespace UnityEngine {
             name = "";
         }
 
+        // A material asset read from JSON (Resources) starts with its field initializers.
+        Material() {
+            name = "";
+        }
+
         public Material(Material source) {
             m_Shader = source.m_Shader;
             name = source.name;

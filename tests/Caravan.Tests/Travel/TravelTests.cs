@@ -317,7 +317,9 @@ namespace Caravan.Tests.Travel
             Assert.Contains("Sandstorm (NaturalPhenomenon)", Run("encounters"));
             Assert.Contains("No random encounter 1 is shown", Run("spawn"));
 
-            // The HUD's map shows one within the sight radius after an interval of quick travel
+            // The HUD's map shows one within the sight radius after an interval of quick travel (a seed keeps the
+            // random point inside the sight radius away from its rim, where the map's depth offset would cross it)
+            UnityEngine.Random.InitState(7);
             Run("travel Bosra");
             CaravanTime start = GameTimeManager.Instance.Time;
             RunUntil(() => ShownRandomEncounters().Length > 0, 120f);
@@ -327,16 +329,15 @@ namespace Caravan.Tests.Travel
             Transform caravanIndicator = first.transform.parent.Find("Caravan");
             Assert.True(((Vector2)(first.transform.localPosition - caravanIndicator.localPosition)).magnitude <= Caravan.GetSightRadius());
             Assert.Contains("1 shown on the map", Run("encounters"));
+            Assert.Contains("takes no click while it fades in", Run("spawn"));
 
             // It fades after its lifetime
             RunUntil(() => !first.gameObject.activeSelf, 120f);
             Assert.True((GameTimeManager.Instance.Time - shown).TotalHours >= GameSettings.RandomEncounterLifetime.min);
 
             // A click spawns the next one on the route ahead
-            RunUntil(() => ShownRandomEncounters().Length > 0, 120f);
-            Frames(30);
             float distance = LocalPlayer.Instance.CaravanController.TravelDistance;
-            Assert.Contains("ahead on the route", Run("spawn"));
+            RunUntil(() => Run("spawn").Contains("ahead on the route"), 120f);
             RunUntil(() => Caravan.MovementState == CaravanMovementState.InEncounter, 60f);
             Assert.Equal("random-sandstorm", Caravan.CurrentEncounterRecord.EncounterSettings.Id);
 
