@@ -1,3 +1,4 @@
+using Caravan.GameTime;
 using Caravan.UI;
 using elbeRo.UI.Menu;
 using UnityEngine;
@@ -36,8 +37,9 @@ namespace Caravan.Host
                 return;
             }
 
+            // The time label is written in the HUD's next Update (UpdateTime), from the game time
             Host.Print("Credits " + Label(hud, "Credits") + ", water " + Label(hud, "Water") + " (" + Label(hud, "WaterPerDay") + " per day), time "
-                + Label(hud, "Time") + ", speed " + Label(hud, "Speed") + " km/h.");
+                + GameTimeManager.Instance.Time.GetLocalizedShort() + ", speed " + Label(hud, "Speed") + " km/h.");
             foreach (UIHeroItem medal in hud.GetComponentsInChildren<UIHeroItem>())
             {
                 Host.Print("  " + medal.HeroRecord.GetLocalizedAgentName() + ": health " + medal.SubCaravanRecord.GetHealth() + "/" + medal.SubCaravanRecord.GetMaxHealth());

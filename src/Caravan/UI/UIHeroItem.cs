@@ -287,6 +287,18 @@ namespace Caravan.UI {
         protected override void OnEnable() {
             base.OnEnable();
 
+            // A medal taken from the pool again gets back what OnReturnedToPool took from it
+            UIEventListener.Get(positiveBuffIndicator).onClick = HandlePositiveBuffIndicatorClickEvent;
+            UIEventListener.Get(negativeBuffIndicator).onClick = HandleNegativeBuffIndicatorClickEvent;
+            if (this.dragDropContainer) {
+                dragDropContainer.ItemDropped -= HandleItemDroppedEvent;
+                dragDropContainer.ItemDropped += HandleItemDroppedEvent;
+                dragDropContainer.ItemDragOver -= HandleItemDragOverEvent;
+                dragDropContainer.ItemDragOver += HandleItemDragOverEvent;
+                dragDropContainer.ItemDragOut -= HandleItemDragOutEvent;
+                dragDropContainer.ItemDragOut += HandleItemDragOutEvent;
+            }
+
             Singleton<EventSystem>.Instance.AddListener<BuffAddedEvent>(HandleBuffAddedEvent);
             Singleton<EventSystem>.Instance.AddListener<BuffRemovedEvent>(HandleBuffRemovedEvent);
             Singleton<EventSystem>.Instance.AddListener<HeroExperienceChanged>(HandleHeroExperienceChangedEvent);

@@ -1,9 +1,12 @@
+using Caravan.Agent;
+using Caravan.ItemSystem;
 using Caravan.Profile;
 using Caravan.UI;
 using Caravan.UI.Dialogs;
 using Caravan.UI.ProfileSelection;
 using elbeRo.UI.Menu;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using Xunit;
 
 namespace Caravan.Tests.Screens
@@ -69,6 +72,28 @@ namespace Caravan.Tests.Screens
             Assert.Equal(caravan.GetWaterConsumption(1f, 0f).ToString("0.0#"), water.text);
             Assert.True(UIHUD.Instance.transform.Find("Speed3/Selected").gameObject.activeSelf);
             Assert.False(UIHUD.Instance.transform.Find("Speed1/Selected").gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void AConsumableDroppedOnAHeroMedalIsConsumedAlsoAfterTheGameIsLoadedAgain()
+        {
+            Run("new 0 Ali 0");
+            Run("save");
+            for (int load = 0; load < 2; load++)
+            {
+                HeroRecord hero = LocalPlayer.Instance.Record.CaravanRecord.GetAvatar();
+                ItemRecord draught = Resources.Load<Item>("Heroes/Items/HealingDraught").CreateItemRecord();
+                LocalPlayer.Instance.Record.CaravanRecord.Inventory.AddItem(draught);
+                UIInventoryItem dragged = Object.Instantiate(Resources.Load<GameObject>("Screens/InventoryItem")).GetComponent<UIInventoryItem>();
+                dragged.UpdateData(draught);
+
+                UIHeroItem medal = UIHUD.Instance.GetMedal(hero);
+                medal.GetComponent<UICaravanDragDropContainer>().OnItemDropped(dragged);
+                Assert.True(hero.GetAffectingBuffs().Count > 0, "load " + load);
+
+                // The HUD is switched off while the game is loaded again; its medals come back from the pool
+                Run("checkpoint");
+            }
         }
     }
 }

@@ -21,13 +21,23 @@ namespace Caravan.Tests.Screens
     public class ServiceTests : ScreenTest
     {
         [Fact]
-        public void G3_TheCameraFollowsTheAvatarFocusesAndShakesAndTheSkyFollowsTheTime()
+        public void G3_TheCameraFollowsFocusesAndShakesAndTheScenerySkyAndSunFollow()
         {
             Run("new 0 Ali 0");
             Frames(240);
             CameraController camera = Camera.main.GetComponent<CameraController>();
             Transform avatar = LocalPlayer.Instance.Record.CaravanRecord.GetAvatar().Agent.cachedTransform;
             Assert.InRange(camera.transform.position.x - avatar.position.x, -3f, 3f);
+
+            // A far layer of the scenery drifts with the camera by its parallax speed
+            ParallaxLayer far = ScriptableObject.CreateInstance<ParallaxLayer>();
+            JsonUtility.FromJsonOverwrite("{\"parallaxSpeed\":0.5}", far);
+            GameObject scenery = new GameObject("Scenery");
+            scenery.SetActive(false);
+            scenery.AddComponent<ParallaxLayerGroup>().ParallaxLayer = far;
+            scenery.SetActive(true);
+            Frames(1);
+            float cameraStart = camera.transform.position.x;
 
             // As the Focus actions do, with the restriction to the caravan's bounds lifted
             Transform target = new GameObject("Target").transform;
@@ -36,6 +46,7 @@ namespace Caravan.Tests.Screens
             camera.FocusObject(target, false);
             Frames(240);
             Assert.InRange(camera.transform.position.x - target.position.x, -1f, 1f);
+            Assert.Equal((camera.transform.position.x - cameraStart) * 0.5f, scenery.GetComponent<ParallaxLayerGroup>().OffsetTransform.localPosition.x, 3);
 
             Vector3 before = camera.transform.position;
             camera.Shake(new Vector3(2f, 2f, 0f), 1f);
@@ -48,6 +59,8 @@ namespace Caravan.Tests.Screens
             Frames(600, 0.05f);
             Assert.NotEqual(morning, sky.GetColor("_Tint"));
             Assert.Equal(sky.GetColor("_Tint"), ParallaxLayerManager.Instance.ParallaxLightColor);
+            float timeOfDay = GameTime.GameTimeManager.Instance.Time.GetTimeOfDay().TotalMinutes / 1440f;
+            Assert.Equal(timeOfDay, SunAndMoon.Instance.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).normalizedTime, 3);
         }
 
         [Fact]
