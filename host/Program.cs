@@ -61,7 +61,7 @@ namespace Caravan.Host
                 {
                     Host.Execute(line);
                 }
-                if (lines.IsCompleted)
+                if (lines.IsCompleted && !Host.QuitRequested)
                 {
                     // EOF: the same as quit
                     Host.Execute("quit");
