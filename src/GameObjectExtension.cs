@@ -31,14 +31,6 @@ public static class GameObjectExtension
 	}
 
 	/// <summary>
-	/// The first component of type T on the component's GameObject or on one of its parents, active or not.
-	/// </summary>
-	public static T GetComponentInParents<T>(this Component component) where T : Component
-	{
-		return component ? component.gameObject.GetComponentInParents<T>() : null;
-	}
-
-	/// <summary>
 	/// The component of type T on the component's GameObject; with includeInactive, also one on its children,
 	/// inactive ones included.
 	/// </summary>

@@ -87,6 +87,12 @@ namespace Caravan.Host
         private static void Load(string[] args)
         {
             int slot = int.Parse(args[0], CultureInfo.InvariantCulture);
+            // The profile list offers Play only on a slot that holds a game
+            if (ProfileManager.GetProfileAt(slot) == null)
+            {
+                Host.Print("Slot " + slot + " is empty.");
+                return;
+            }
             HideHud();
             if (ProfileManager.LoadProfile(slot))
             {

@@ -3,16 +3,13 @@ using System;
 using UnityEngine;
 
 public abstract class AbstractGoTween {
-    public int id;
     public GoTweenState state { get; protected set; }
     /// <summary>Length of one iteration.</summary>
     public float duration { get; protected set; }
     /// <summary>Length of all iterations (infinite for iterations &lt; 0).</summary>
     public float totalDuration { get; protected set; }
     public float delay { get; protected set; }
-    public float timeScale { get; set; }
     public GoUpdateType updateType { get; protected set; }
-    public GoLoopType loopType { get; protected set; }
     public int iterations { get; protected set; }
     public bool autoRemoveOnComplete { get; set; }
     public bool isReversed { get; protected set; }
@@ -21,15 +18,11 @@ public abstract class AbstractGoTween {
     protected float _totalElapsedTime;
     protected float _elapsedDelay;
     protected bool _delayComplete;
-    protected bool _didBegin;
     protected bool _fireIterationStart;
     protected bool _didComplete;
     protected int _currentIteration;
 
-    protected Action<AbstractGoTween> _onBegin;
     protected Action<AbstractGoTween> _onIterationStart;
-    protected Action<AbstractGoTween> _onUpdate;
-    protected Action<AbstractGoTween> _onIterationEnd;
     protected Action<AbstractGoTween> _onComplete;
 
     /// <summary>Time on the timeline, delay excluded.</summary>
@@ -37,24 +30,8 @@ public abstract class AbstractGoTween {
         get { return _totalElapsedTime; }
     }
 
-    public int completedIterations {
-        get { return _currentIteration; }
-    }
-
-    public void setOnBeginHandler(Action<AbstractGoTween> onBegin) {
-        _onBegin = onBegin;
-    }
-
     public void setonIterationStartHandler(Action<AbstractGoTween> onIterationStart) {
         _onIterationStart = onIterationStart;
-    }
-
-    public void setOnUpdateHandler(Action<AbstractGoTween> onUpdate) {
-        _onUpdate = onUpdate;
-    }
-
-    public void setonIterationEndHandler(Action<AbstractGoTween> onIterationEnd) {
-        _onIterationEnd = onIterationEnd;
     }
 
     public void setOnCompleteHandler(Action<AbstractGoTween> onComplete) {
@@ -89,10 +66,6 @@ public abstract class AbstractGoTween {
             _delayComplete = true;
         }
         onInit();
-        if (!_didBegin) {
-            _didBegin = true;
-            _onBegin?.Invoke(this);
-        }
         if (_fireIterationStart) {
             _fireIterationStart = false;
             _onIterationStart?.Invoke(this);
@@ -102,16 +75,13 @@ public abstract class AbstractGoTween {
         int previousIteration = _currentIteration;
         applyTimeline();
         if (_currentIteration != previousIteration && !isAtEnd) {
-            _onIterationEnd?.Invoke(this);
             _onIterationStart?.Invoke(this);
         }
-        _onUpdate?.Invoke(this);
 
         if (isAtEnd) {
             state = GoTweenState.Complete;
             if (!_didComplete) {
                 _didComplete = true;
-                _onIterationEnd?.Invoke(this);
                 _onComplete?.Invoke(this);
             }
             return true;
@@ -119,7 +89,7 @@ public abstract class AbstractGoTween {
         return false;
     }
 
-    // Splits the total elapsed time into the iteration and the time inside it (mirrored on PingPong's way back).
+    // Splits the total elapsed time into the iteration and the time inside it.
     void applyTimeline() {
         float iterationTime;
         if (duration <= 0f) {
@@ -131,9 +101,6 @@ public abstract class AbstractGoTween {
         } else {
             _currentIteration = (int)Math.Floor(_totalElapsedTime / duration);
             iterationTime = _totalElapsedTime - _currentIteration * duration;
-        }
-        if (loopType == GoLoopType.PingPong && _currentIteration % 2 == 1) {
-            iterationTime = duration - iterationTime;
         }
         applyTime(iterationTime);
     }
@@ -152,7 +119,6 @@ public abstract class AbstractGoTween {
             _delayComplete = delay <= 0f;
         }
         _didComplete = false;
-        _didBegin = !isAtStart;
         _fireIterationStart = isAtStart;
         if (state == GoTweenState.Complete) {
             state = GoTweenState.Paused;
@@ -206,17 +172,6 @@ public abstract class AbstractGoTween {
     public void restart(bool skipDelay = true) {
         rewind(skipDelay);
         play();
-    }
-
-    /// <summary>Jumps to the end and fires the completion handler (not for endless tweens).</summary>
-    public void complete() {
-        if (iterations < 0 || state == GoTweenState.Destroyed) {
-            return;
-        }
-        goTo(isReversed ? 0f : totalDuration);
-        state = GoTweenState.Complete;
-        _didComplete = true;
-        _onComplete?.Invoke(this);
     }
 
     public virtual void destroy() {

@@ -96,7 +96,7 @@ public class Go : MonoBehaviour {
             if (tween.updateType != updateType || tween.state != GoTweenState.Running) {
                 continue;
             }
-            if (tween.update(deltaTime * tween.timeScale) && tween.state == GoTweenState.Complete && tween.autoRemoveOnComplete) {
+            if (tween.update(deltaTime) && tween.state == GoTweenState.Complete && tween.autoRemoveOnComplete) {
                 tween.destroy();
             }
         }

@@ -1,4 +1,4 @@
-// Stand-in for GoKit: the enums (ease, update, loop and state types). Order as in GoKit, since Unity serializes enums as ints.
+// Stand-in for GoKit: the enums (ease, update, state and shake types). Order as in GoKit, since Unity serializes enums as ints.
 using System;
 
 public enum GoEaseType {
@@ -43,11 +43,6 @@ public enum GoUpdateType {
     LateUpdate,
     FixedUpdate,
     TimeScaleIndependentUpdate
-}
-
-public enum GoLoopType {
-    RestartFromBeginning,
-    PingPong
 }
 
 public enum GoTweenState {

@@ -15,14 +15,6 @@ public class GoSplineCatmullRomSolver {
         _nodes = nodes;
     }
 
-    public List<Vector3> nodes {
-        get { return _nodes; }
-    }
-
-    public float pathLength {
-        get { return _pathLength; }
-    }
-
     /// <summary>Measures the path and builds the arc-length table.</summary>
     public virtual void buildPath() {
         int subdivisions = _nodes.Count * totalSubdivisionsPerNodeForLookupTable;

@@ -29,22 +29,13 @@ public class GoTween : AbstractGoTween {
         autoRemoveOnComplete = true;
         _fireIterationStart = true;
 
-        id = config.id;
         delay = config.delay;
         _delayComplete = delay <= 0f;
-        loopType = config.loopType;
         iterations = config.iterations;
         easeType = config.easeType;
-        easeCurve = config.easeCurve;
         updateType = config.propertyUpdateType;
         isFrom = config.isFrom;
-        timeScale = config.timeScale;
-        state = config.isPaused ? GoTweenState.Paused : GoTweenState.Running;
 
-        _onBegin = config.onBeginAction;
-        _onIterationStart = config.onIterationStartAction;
-        _onUpdate = config.onUpdateAction;
-        _onIterationEnd = config.onIterationEndAction;
         _onComplete = onComplete ?? config.onCompleteAction;
 
         // A config can serve many tweens: properties already in use by another tween are copied.
@@ -68,14 +59,6 @@ public class GoTween : AbstractGoTween {
         if (_didInit) {
             tweenProp.prepareForUse();
         }
-    }
-
-    public void removeTweenProperty(AbstractTweenProperty tweenProp) {
-        _tweenPropertyList.Remove(tweenProp);
-    }
-
-    public List<AbstractTweenProperty> allTweenProperties() {
-        return _tweenPropertyList;
     }
 
     /// <summary>False once the target is a destroyed Unity object.</summary>

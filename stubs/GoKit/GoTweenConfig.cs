@@ -1,4 +1,4 @@
-// Stand-in for GoKit: GoTweenConfig, the fluent description of a tween (properties, ease, delay, loops, handlers).
+// Stand-in for GoKit: GoTweenConfig, the fluent description of a tween (properties, ease, delay, iterations, handler).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -6,21 +6,12 @@ using UnityEngine;
 public class GoTweenConfig {
     readonly List<AbstractTweenProperty> _tweenProperties = new List<AbstractTweenProperty>();
 
-    public int id;
     public float delay;
     public int iterations = 1;
-    public float timeScale = 1f;
-    public GoLoopType loopType;
     public GoEaseType easeType;
-    public AnimationCurve easeCurve;
-    public bool isPaused;
     public GoUpdateType propertyUpdateType;
     public bool isFrom;
 
-    public Action<AbstractGoTween> onBeginAction;
-    public Action<AbstractGoTween> onIterationStartAction;
-    public Action<AbstractGoTween> onUpdateAction;
-    public Action<AbstractGoTween> onIterationEndAction;
     public Action<AbstractGoTween> onCompleteAction;
 
     public List<AbstractTweenProperty> tweenProperties {
@@ -48,10 +39,6 @@ public class GoTweenConfig {
         return addTweenProperty(new RotationQuaternionTweenProperty(endValue, isRelative));
     }
 
-    public GoTweenConfig eulerAngles(Vector3 endValue, bool isRelative = false) {
-        return addTweenProperty(new RotationTweenProperty(endValue, isRelative));
-    }
-
     public GoTweenConfig localRotation(Vector3 endValue, bool isRelative = false) {
         return addTweenProperty(new RotationTweenProperty(endValue, isRelative, true));
     }
@@ -72,10 +59,6 @@ public class GoTweenConfig {
         return addTweenProperty(new Vector3TweenProperty(propertyName, endValue, isRelative));
     }
 
-    public GoTweenConfig colorProp(string propertyName, Color endValue, bool isRelative = false) {
-        return addTweenProperty(new ColorTweenProperty(propertyName, endValue, isRelative));
-    }
-
     public GoTweenConfig addTweenProperty(AbstractTweenProperty tweenProp) {
         _tweenProperties.Add(tweenProp);
         return this;
@@ -94,30 +77,13 @@ public class GoTweenConfig {
         return this;
     }
 
-    public GoTweenConfig setIterations(int iterations, GoLoopType loopType) {
-        this.iterations = iterations;
-        this.loopType = loopType;
-        return this;
-    }
-
     public GoTweenConfig setEaseType(GoEaseType easeType) {
         this.easeType = easeType;
         return this;
     }
 
-    public GoTweenConfig setEaseCurve(AnimationCurve easeCurve) {
-        this.easeType = GoEaseType.AnimationCurve;
-        this.easeCurve = easeCurve;
-        return this;
-    }
-
     public GoTweenConfig setUpdateType(GoUpdateType setUpdateType) {
         propertyUpdateType = setUpdateType;
-        return this;
-    }
-
-    public GoTweenConfig startPaused() {
-        isPaused = true;
         return this;
     }
 
@@ -129,16 +95,6 @@ public class GoTweenConfig {
     #endregion
 
     #region Handlers
-    public GoTweenConfig onBegin(Action<AbstractGoTween> onBegin) {
-        onBeginAction = onBegin;
-        return this;
-    }
-
-    public GoTweenConfig onIterationStart(Action<AbstractGoTween> onIterationStart) {
-        onIterationStartAction = onIterationStart;
-        return this;
-    }
-
     public GoTweenConfig onComplete(Action<AbstractGoTween> onComplete) {
         onCompleteAction = onComplete;
         return this;

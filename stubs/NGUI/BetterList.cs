@@ -6,11 +6,6 @@ public class BetterList<T> : IEnumerable<T> {
     public T[] buffer;
     public int size = 0;
 
-    public T this[int i] {
-        get { return buffer[i]; }
-        set { buffer[i] = value; }
-    }
-
     public IEnumerator<T> GetEnumerator() {
         for (int i = 0; i < size; ++i) yield return buffer[i];
     }
@@ -41,9 +36,5 @@ public class BetterList<T> : IEnumerable<T> {
             }
         }
         return false;
-    }
-
-    public void Clear() {
-        size = 0;
     }
 }

@@ -13,8 +13,4 @@ public class UI2DSprite : UIBasicSprite {
             }
         }
     }
-
-    public override Texture mainTexture {
-        get { return mSprite != null ? mSprite.texture : null; }
-    }
 }

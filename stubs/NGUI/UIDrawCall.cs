@@ -6,6 +6,5 @@ public class UIDrawCall : MonoBehaviour {
         None = 0,
         TextureMask = 1,
         SoftClip = 3,
-        ConstrainButDontClip = 4,
     }
 }

@@ -3,7 +3,6 @@ using UnityEngine;
 
 public class UIPanel : UIRect {
     [SerializeField] float mAlpha = 1f;
-    [SerializeField] int mDepth = 0;
     [SerializeField] int mSortingOrder = 0;
     [SerializeField] string mSortingLayerName;
     [SerializeField] UIDrawCall.Clipping mClipping = UIDrawCall.Clipping.None;
@@ -15,11 +14,6 @@ public class UIPanel : UIRect {
     public override float alpha {
         get { return mAlpha; }
         set { mAlpha = Mathf.Clamp01(value); }
-    }
-
-    public int depth {
-        get { return mDepth; }
-        set { mDepth = value; }
     }
 
     public int sortingOrder {

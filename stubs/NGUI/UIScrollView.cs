@@ -21,7 +21,6 @@ public class UIScrollView : MonoBehaviour {
     public bool restrictWithinPanel = true;
     public bool disableDragIfFits = false;
     public float scrollWheelFactor = 0.25f;
-    public float momentumAmount = 35f;
     public Vector2 customMovement = new Vector2(1f, 0f);
     public UIWidget.Pivot contentPivot = UIWidget.Pivot.TopLeft;
     public UIProgressBar horizontalScrollBar;

@@ -34,7 +34,7 @@ public class UISprite : UIBasicSprite {
         }
     }
 
-    public override Texture mainTexture {
+    public Texture mainTexture {
         get { return mAtlas != null ? mAtlas.texture : null; }
     }
 

@@ -8,7 +8,5 @@ public class UIStretch : MonoBehaviour {
         Vertical,
         Both,
         BasedOnHeight,
-        FillKeepingRatio,
-        FitInternalKeepingRatio,
     }
 }

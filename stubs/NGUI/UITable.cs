@@ -6,11 +6,6 @@ using UnityEngine;
 public class UITable : UIWidgetContainer {
     public delegate void OnReposition();
 
-    public enum Direction {
-        Down,
-        Up,
-    }
-
     public enum Sorting {
         None,
         Alphabetic,
@@ -20,7 +15,6 @@ public class UITable : UIWidgetContainer {
     }
 
     public int columns = 0;
-    public Direction direction = Direction.Down;
     public Sorting sorting = Sorting.None;
     public UIWidget.Pivot pivot = UIWidget.Pivot.TopLeft;
     public UIWidget.Pivot cellAlignment = UIWidget.Pivot.TopLeft;
@@ -113,13 +107,8 @@ public class UITable : UIWidgetContainer {
             Vector3 pos = t.localPosition;
             pos.x = xOffset + b.extents.x - b.center.x;
             pos.x -= Mathf.Lerp(0f, b.max.x - b.min.x - br.max.x + br.min.x, po.x) - padding.x;
-            if (direction == Direction.Down) {
-                pos.y = -yOffset - b.extents.y - b.center.y;
-                pos.y += Mathf.Lerp(b.max.y - b.min.y - bc.max.y + bc.min.y, 0f, po.y) - padding.y;
-            } else {
-                pos.y = yOffset + b.extents.y - b.center.y;
-                pos.y -= Mathf.Lerp(0f, b.max.y - b.min.y - bc.max.y + bc.min.y, po.y) - padding.y;
-            }
+            pos.y = -yOffset - b.extents.y - b.center.y;
+            pos.y += Mathf.Lerp(b.max.y - b.min.y - bc.max.y + bc.min.y, 0f, po.y) - padding.y;
             xOffset += br.size.x + padding.x * 2f;
             t.localPosition = pos;
             if (++x >= columns && columns > 0) {

@@ -22,7 +22,6 @@ public class UIWidget : UIRect {
     [SerializeField] protected Pivot mPivot = Pivot.Center;
     [SerializeField] protected int mWidth = 100;
     [SerializeField] protected int mHeight = 100;
-    [SerializeField] protected int mDepth = 0;
 
     protected bool mChanged = true;
 
@@ -63,16 +62,6 @@ public class UIWidget : UIRect {
             value = Mathf.Max(value, 2);
             if (mHeight != value) {
                 mHeight = value;
-                MarkAsChanged();
-            }
-        }
-    }
-
-    public int depth {
-        get { return mDepth; }
-        set {
-            if (mDepth != value) {
-                mDepth = value;
                 MarkAsChanged();
             }
         }
@@ -132,10 +121,6 @@ public class UIWidget : UIRect {
             Vector3[] corners = localCorners;
             return Vector3.Lerp(corners[0], corners[2], 0.5f);
         }
-    }
-
-    public virtual Texture mainTexture {
-        get { return null; }
     }
 
     /// <summary>Bounds of the widget in its own space, or relative to relativeParent.</summary>

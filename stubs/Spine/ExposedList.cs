@@ -1,5 +1,4 @@
 // Stand-in for the Spine runtime (spine-csharp): ExposedList<T>, a list whose backing array is public.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -8,18 +7,8 @@ namespace Spine {
         public T[] Items;
         public int Count;
 
-        public ExposedList() : this(4) {
-        }
-
-        public ExposedList(int capacity) {
-            Items = new T[Math.Max(capacity, 0)];
-        }
-
-        public void Add(T item) {
-            if (Count == Items.Length) {
-                Array.Resize(ref Items, Math.Max(4, Items.Length * 2));
-            }
-            Items[Count++] = item;
+        public ExposedList() {
+            Items = new T[0];
         }
 
         public IEnumerator<T> GetEnumerator() {

@@ -3,20 +3,10 @@ using System.Collections.Generic;
 
 namespace Spine {
     public class SlotData {
-        public string Name { get; private set; }
-
-        public SlotData(string name) {
-            Name = name;
-        }
     }
 
     public class Slot {
-        public SlotData Data { get; private set; }
         public Attachment Attachment { get; set; }
-
-        public Slot(SlotData data) {
-            Data = data;
-        }
     }
 
     /// <summary>Attachments by slot index and name.</summary>
@@ -24,20 +14,6 @@ namespace Spine {
         readonly Dictionary<KeyValuePair<int, string>, Attachment> attachments = new Dictionary<KeyValuePair<int, string>, Attachment>();
 
         public string Name { get; private set; }
-
-        public Skin(string name) {
-            Name = name;
-        }
-
-        public void AddAttachment(int slotIndex, string name, Attachment attachment) {
-            attachments[new KeyValuePair<int, string>(slotIndex, name)] = attachment;
-        }
-
-        public Attachment GetAttachment(int slotIndex, string name) {
-            Attachment attachment;
-            attachments.TryGetValue(new KeyValuePair<int, string>(slotIndex, name), out attachment);
-            return attachment;
-        }
 
         public void FindAttachmentsForSlot(int slotIndex, List<Attachment> found) {
             foreach (KeyValuePair<KeyValuePair<int, string>, Attachment> entry in attachments) {
@@ -70,28 +46,13 @@ namespace Spine {
     public class Skeleton {
         public SkeletonData Data { get; private set; }
         public ExposedList<Slot> Slots { get; private set; }
-
-        public Skeleton(SkeletonData data) {
-            Data = data;
-            Slots = new ExposedList<Slot>(data.Slots.Count);
-            foreach (SlotData slotData in data.Slots) {
-                Slots.Add(new Slot(slotData));
-            }
-        }
     }
 
     /// <summary>An event fired by an animation timeline.</summary>
     public class Event {
-        public string Name { get; private set; }
-
-        public Event(string name) {
-            Name = name;
-        }
     }
 
     /// <summary>A texture page of an atlas.</summary>
     public class AtlasPage {
-        public string name;
-        public object rendererObject;
     }
 }

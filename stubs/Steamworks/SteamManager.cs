@@ -1,5 +1,5 @@
 // Stand-in for Steamworks.NET's SteamManager (global namespace): a hidden component, created on first use, that
-// starts the Steam API and runs its callbacks every frame.
+// starts the Steam API.
 using Steamworks;
 using UnityEngine;
 
@@ -25,10 +25,6 @@ public class SteamManager : MonoBehaviour {
     void Awake() {
         instance = this;
         initialized = SteamAPI.Init();
-    }
-
-    void Update() {
-        SteamAPI.RunCallbacks();
     }
 
     void OnDestroy() {

@@ -8,7 +8,6 @@ namespace Caravan.Agent
     [Flags]
     public enum AgentFlag
     {
-        None = 0,
         Gravity = 1 << 0,
         Steering = 1 << 1
     }

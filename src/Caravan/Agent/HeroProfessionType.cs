@@ -9,7 +9,6 @@ namespace Caravan.Agent
     [Flags]
     public enum HeroProfessionType
     {
-        None = 0,
         CaravanMaster = 1 << 0,
         Merchant = 1 << 1,
         Scout = 1 << 2,

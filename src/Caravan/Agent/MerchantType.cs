@@ -5,8 +5,6 @@ namespace Caravan.Agent
     /// </summary>
     public enum MerchantType
     {
-        Goods,
-        Equipment,
-        Blessings
+        Goods
     }
 }

@@ -8,6 +8,5 @@ namespace Caravan.Agent
     [Flags]
     public enum SpineSkinType
     {
-        None = 0
     }
 }

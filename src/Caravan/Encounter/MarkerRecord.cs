@@ -146,7 +146,7 @@ namespace Caravan.Encounter
 					}
 				}
 
-				tradingGoodRarities[types[i]] = possible.Count > 0 ? possible[UnityEngine.Random.Range(0, possible.Count)] : TradingGoodRarity.Normal;
+				tradingGoodRarities[types[i]] = possible.Count > 0 ? possible.RandomElement() : TradingGoodRarity.Normal;
 			}
 		}
 	}

@@ -415,7 +415,7 @@ namespace Caravan.Graphics
 
 				if (available.Count > 0)
 				{
-					UIHUD.Instance.CreateRandomEncounterIndicator((RandomEncounterSettings)available[Random.Range(0, available.Count)]);
+					UIHUD.Instance.CreateRandomEncounterIndicator((RandomEncounterSettings)available.RandomElement());
 				}
 			}
 		}

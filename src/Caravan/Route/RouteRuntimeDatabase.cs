@@ -11,10 +11,6 @@ namespace Caravan.Route
 	[DataContract]
 	public class RouteRuntimeDatabase : RuntimeDatabase<RouteRecord>
 	{
-		public RouteRuntimeDatabase(RouteRuntimeDatabase rhs) : base(rhs)
-		{
-		}
-
 		public RouteRuntimeDatabase() : base()
 		{
 		}

@@ -12,23 +12,15 @@ public class AudioManager : AutoCreatedMonoBehaviourSingleton<AudioManager>
 	#region types
 
 	/// <summary>
-	/// A category of sounds with its own volume, mute flag and ducking.
+	/// A category of sounds with its ducking.
 	/// </summary>
 	public class Category
 	{
-		public Category(string id)
+		public Category()
 		{
-			Id = id;
-			Volume = 1f;
 			Duck = 1f;
 			DuckTarget = 1f;
 		}
-
-		public string Id { get; private set; }
-
-		public float Volume { get; set; }
-
-		public bool Mute { get; set; }
 
 		/// <summary>
 		/// The current ducking factor; it moves towards <see cref="DuckTarget"/> within <see cref="duckTime"/>.
@@ -36,14 +28,6 @@ public class AudioManager : AutoCreatedMonoBehaviourSingleton<AudioManager>
 		public float Duck { get; internal set; }
 
 		public float DuckTarget { get; internal set; }
-
-		/// <summary>
-		/// The volume its sounds get: 0 when muted, otherwise volume times ducking.
-		/// </summary>
-		public float EffectiveVolume
-		{
-			get { return Mute ? 0f : Volume * Duck; }
-		}
 	}
 
 	#endregion
@@ -84,14 +68,6 @@ public class AudioManager : AutoCreatedMonoBehaviourSingleton<AudioManager>
 	public IList<AudioObjectComponent> Playing
 	{
 		get { return playing.AsReadOnly(); }
-	}
-
-	/// <summary>
-	/// The music that plays now (null if none).
-	/// </summary>
-	public AudioObjectComponent CurrentMusic
-	{
-		get { return currentMusic; }
 	}
 
 	#endregion
@@ -169,7 +145,7 @@ public class AudioManager : AutoCreatedMonoBehaviourSingleton<AudioManager>
 		Category category;
 		if (!categories.TryGetValue(id, out category))
 		{
-			category = new Category(id);
+			category = new Category();
 			categories.Add(id, category);
 		}
 		return category;

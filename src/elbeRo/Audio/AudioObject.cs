@@ -43,31 +43,6 @@ public class AudioObject : ScriptableObject
 		get { return clips ?? new AudioClip[0]; }
 	}
 
-	public CategoryType Category
-	{
-		get { return category; }
-	}
-
-	/// <summary>
-	/// The id of the category the sound plays in: <see cref="AudioManager.sfxCategoryId"/>,
-	/// <see cref="AudioManager.musicCategoryId"/> or the custom category's name.
-	/// </summary>
-	public string CategoryId
-	{
-		get
-		{
-			switch (category)
-			{
-				case CategoryType.Music:
-					return AudioManager.musicCategoryId;
-				case CategoryType.Custom:
-					return string.IsNullOrEmpty(customCategory) ? AudioManager.sfxCategoryId : customCategory;
-				default:
-					return AudioManager.sfxCategoryId;
-			}
-		}
-	}
-
 	public PickType Pick
 	{
 		get { return pick; }
@@ -76,11 +51,6 @@ public class AudioObject : ScriptableObject
 	public LoopType Loop
 	{
 		get { return loop; }
-	}
-
-	public float Volume
-	{
-		get { return volume; }
 	}
 
 	/// <summary>

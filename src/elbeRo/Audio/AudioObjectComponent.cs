@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// One playing <see cref="AudioObject"/>, made by <see cref="AudioManager.Play(AudioObject, Transform)"/>. It keeps
-/// the clip being played, its position, its fade and its volume as values (no sound is made) and goes away when the
+/// the clip being played, its position, its fade and its volume factor as values (no sound is made) and goes away when the
 /// sound ends or is stopped. Time runs unscaled, like audio does.
 /// </summary>
 [AddComponentMenu("")]
@@ -48,22 +48,6 @@ public class AudioObjectComponent : MonoBehaviour
 	/// Whether the sound is paused.
 	/// </summary>
 	public bool IsPaused { get; private set; }
-
-	/// <summary>
-	/// The volume it would play at: the sound's volume, times the modifier, the fade and its category's volume.
-	/// </summary>
-	public float Volume
-	{
-		get
-		{
-			if (stopped || !CurrentAudioObject)
-			{
-				return 0f;
-			}
-			float categoryVolume = manager ? manager.GetCategory(CurrentAudioObject.CategoryId).EffectiveVolume : 1f;
-			return CurrentAudioObject.Volume * volumeModifier * fade * categoryVolume;
-		}
-	}
 
 	/// <summary>
 	/// Sets a factor on the sound's volume (1 = as authored).

@@ -29,24 +29,6 @@ public struct SerializedColor
 		this.a = a;
 	}
 
-	public SerializedColor(Color color) {
-		r = color.r;
-		g = color.g;
-		b = color.b;
-		a = color.a;
-	}
-
-	public Color ToColor() {
-		return new Color(r, g, b, a);
-	}
-
-	public void FromColor(Color other) {
-		r = other.r;
-		g = other.g;
-		b = other.b;
-		a = other.a;
-	}
-
 	public static implicit operator Color(SerializedColor c) {
 		return new Color(c.r, c.g, c.b, c.a);
 	}

@@ -29,24 +29,6 @@ public struct SerializedQuaternion
 		this.w = w;
 	}
 
-	public SerializedQuaternion(Quaternion quaternion) {
-		x = quaternion.x;
-		y = quaternion.y;
-		z = quaternion.z;
-		w = quaternion.w;
-	}
-
-	public Quaternion ToQuaternion() {
-		return new Quaternion(x, y, z, w);
-	}
-
-	public void FromQuaternion(Quaternion other) {
-		x = other.x;
-		y = other.y;
-		z = other.z;
-		w = other.w;
-	}
-
 	public static implicit operator Quaternion(SerializedQuaternion q) {
 		return new Quaternion(q.x, q.y, q.z, q.w);
 	}

@@ -3,14 +3,9 @@ using System;
 
 namespace UnityEngine {
     public enum RuntimePlatform {
-        OSXEditor = 0,
         OSXPlayer = 1,
         WindowsPlayer = 2,
-        WindowsEditor = 7,
-        IPhonePlayer = 8,
-        Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16
+        LinuxPlayer = 13
     }
 
     public enum NetworkReachability {
@@ -20,11 +15,8 @@ namespace UnityEngine {
     }
 
     public enum SystemLanguage {
-        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian,
-        Faroese, Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean,
-        Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian,
-        Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown,
-        Hungarian = 18
+        English = 10,
+        German = 15
     }
 
     public static class Application {
@@ -36,16 +28,8 @@ namespace UnityEngine {
             get { return Engine.DataPath; }
         }
 
-        public static string dataPath {
-            get { return System.IO.Path.GetDirectoryName(Engine.ResourcesPath); }
-        }
-
         public static bool isPlaying {
             get { return true; }
-        }
-
-        public static bool isEditor {
-            get { return false; }
         }
 
         public static RuntimePlatform platform {
@@ -59,8 +43,6 @@ namespace UnityEngine {
         public static string unityVersion {
             get { return "5.6.7f1"; }
         }
-
-        public static string version { get; set; } = "1.0";
 
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
 

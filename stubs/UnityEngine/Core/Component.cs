@@ -19,25 +19,12 @@ namespace UnityEngine {
             get { return owner.transformComponent; }
         }
 
-        public string tag {
-            get { return owner.tag; }
-            set { owner.tag = value; }
-        }
-
         public bool CompareTag(string tag) {
             return owner.CompareTag(tag);
         }
 
-        public Component GetComponent(Type type) {
-            return owner.GetComponent(type);
-        }
-
         public T GetComponent<T>() {
             return owner.GetComponent<T>();
-        }
-
-        public Component[] GetComponents(Type type) {
-            return owner.GetComponents(type);
         }
 
         public T[] GetComponents<T>() {
@@ -46,10 +33,6 @@ namespace UnityEngine {
 
         public void GetComponents<T>(List<T> results) {
             owner.GetComponents(results);
-        }
-
-        public Component GetComponentInChildren(Type type, bool includeInactive = false) {
-            return owner.GetComponentInChildren(type, includeInactive);
         }
 
         public T GetComponentInChildren<T>(bool includeInactive = false) {
@@ -68,20 +51,8 @@ namespace UnityEngine {
             owner.GetComponentsInChildren(includeInactive, results);
         }
 
-        public Component GetComponentInParent(Type type) {
-            return owner.GetComponentInParent(type);
-        }
-
         public T GetComponentInParent<T>() {
             return owner.GetComponentInParent<T>();
-        }
-
-        public Component[] GetComponentsInParent(Type type, bool includeInactive = false) {
-            return owner.GetComponentsInParent(type, includeInactive);
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) {
-            return owner.GetComponentsInParent<T>(includeInactive);
         }
 
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) {
@@ -90,10 +61,6 @@ namespace UnityEngine {
 
         public void SendMessage(string methodName, SendMessageOptions options) {
             owner.SendMessage(methodName, null, options);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) {
-            owner.BroadcastMessage(methodName, parameter, options);
         }
 
         public void BroadcastMessage(string methodName, SendMessageOptions options) {
@@ -129,41 +96,15 @@ namespace UnityEngine {
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
                 return null;
             }
-            return Coroutines.Start(this, routine, null);
-        }
-
-        public Coroutine StartCoroutine(string methodName, object value = null) {
-            System.Reflection.MethodInfo method = Messages.Find(GetType(), methodName, value == null ? 0 : 1);
-            if (method == null) {
-                Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-                return null;
-            }
-            IEnumerator routine = (IEnumerator)method.Invoke(this, value == null ? null : new[] { value });
-            if (!owner.activeInHierarchy) {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
-                return null;
-            }
-            return Coroutines.Start(this, routine, methodName);
-        }
-
-        public void StopCoroutine(IEnumerator routine) {
-            Coroutines.Stop(this, routine);
+            return Coroutines.Start(this, routine);
         }
 
         public void StopCoroutine(Coroutine routine) {
             Coroutines.Stop(this, routine);
         }
 
-        public void StopCoroutine(string methodName) {
-            Coroutines.Stop(this, methodName);
-        }
-
         public void StopAllCoroutines() {
             Coroutines.StopAll(this);
-        }
-
-        public static void print(object message) {
-            Debug.Log(message);
         }
     }
 

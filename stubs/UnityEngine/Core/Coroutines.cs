@@ -20,8 +20,6 @@ namespace UnityEngine {
 
     public sealed class Coroutine : YieldInstruction {
         internal MonoBehaviour owner;
-        internal IEnumerator routine;
-        internal string methodName;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object waitingFor;
         internal int yieldFrame;
@@ -36,8 +34,6 @@ namespace UnityEngine {
     public class AsyncOperation : YieldInstruction {
         public bool isDone { get; internal set; } = true;
         public float progress { get; internal set; } = 1f;
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
     }
 
     public class ResourceRequest : AsyncOperation {
@@ -52,8 +48,8 @@ namespace UnityEngine {
         static readonly List<Coroutine> running = new List<Coroutine>();
         static int endOfFramePass;
 
-        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName) {
-            Coroutine c = new Coroutine { owner = owner, routine = routine, methodName = methodName };
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine) {
+            Coroutine c = new Coroutine { owner = owner };
             c.stack.Push(routine);
             running.Add(c);
             Advance(c);
@@ -136,20 +132,8 @@ namespace UnityEngine {
             }
         }
 
-        internal static void Stop(MonoBehaviour owner, IEnumerator routine) {
-            foreach (Coroutine c in running.ToArray()) {
-                if (ReferenceEquals(c.owner, owner) && c.routine == routine) Finish(c);
-            }
-        }
-
         internal static void Stop(MonoBehaviour owner, Coroutine coroutine) {
             if (coroutine != null && ReferenceEquals(coroutine.owner, owner)) Finish(coroutine);
-        }
-
-        internal static void Stop(MonoBehaviour owner, string methodName) {
-            foreach (Coroutine c in running.ToArray()) {
-                if (ReferenceEquals(c.owner, owner) && c.methodName == methodName) Finish(c);
-            }
         }
 
         internal static void StopAll(MonoBehaviour owner) {

@@ -4,7 +4,6 @@ using System;
 namespace UnityEngine {
     public enum LogType {
         Error = 0,
-        Assert = 1,
         Warning = 2,
         Log = 3,
         Exception = 4
@@ -17,15 +16,7 @@ namespace UnityEngine {
             Write(LogType.Log, message, null);
         }
 
-        public static void Log(object message, Object context) {
-            Write(LogType.Log, message, null);
-        }
-
         public static void LogWarning(object message) {
-            Write(LogType.Warning, message, null);
-        }
-
-        public static void LogWarning(object message, Object context) {
             Write(LogType.Warning, message, null);
         }
 

@@ -185,10 +185,8 @@ namespace UnityEngine {
                 return null;
             }
             foreach (object attribute in type.GetCustomAttributes(typeof(RequireComponent), true)) {
-                RequireComponent require = (RequireComponent)attribute;
-                foreach (Type required in new[] { require.m_Type0, require.m_Type1, require.m_Type2 }) {
-                    if (required != null && go.GetComponent(required) == null) AddComponent(go, required);
-                }
+                Type required = ((RequireComponent)attribute).m_Type0;
+                if (required != null && go.GetComponent(required) == null) AddComponent(go, required);
             }
             if (type.IsDefined(typeof(DisallowMultipleComponent), true) && go.GetComponent(type) != null) {
                 Debug.LogError("Can't add component '" + type.Name + "' to " + go.name + " because it already has one.");
@@ -275,7 +273,7 @@ namespace UnityEngine {
                     any = true;
                     object result = Messages.Call(mb, "Start");
                     System.Collections.IEnumerator routine = result as System.Collections.IEnumerator;
-                    if (routine != null && !mb.destroyed && mb.owner.activeInHierarchy) Coroutines.Start(mb, routine, "Start");
+                    if (routine != null && !mb.destroyed && mb.owner.activeInHierarchy) Coroutines.Start(mb, routine);
                 }
             }
         }

@@ -155,18 +155,6 @@ namespace UnityEngine {
             return (T)(object)GetComponentInParent(typeof(T));
         }
 
-        public Component[] GetComponentsInParent(Type type, bool includeInactive = false) {
-            List<Component> result = new List<Component>();
-            for (Transform t = transformComponent; t != null; t = t.parent) {
-                if (includeInactive || t.gameObject.activeInHierarchy) t.gameObject.CollectComponents(type, result);
-            }
-            return result.ToArray();
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) {
-            return Cast<T>(GetComponentsInParent(typeof(T), includeInactive));
-        }
-
         void CollectComponents(Type type, List<Component> result) {
             foreach (Component c in components) {
                 if (!c.destroyed && type.IsInstanceOfType(c)) result.Add(c);

@@ -7,11 +7,6 @@ namespace UnityEngine {
     public enum HideFlags {
         None = 0,
         HideInHierarchy = 1,
-        HideInInspector = 2,
-        DontSaveInEditor = 4,
-        NotEditable = 8,
-        DontSaveInBuild = 16,
-        DontUnloadUnusedAsset = 32,
         DontSave = 52,
         HideAndDontSave = 61
     }
@@ -95,14 +90,6 @@ namespace UnityEngine {
             return Cloner.Instantiate(original, null, false, position, rotation);
         }
 
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) {
-            return Cloner.Instantiate(original, parent, true, position, rotation);
-        }
-
-        public static Object Instantiate(Object original, Transform parent) {
-            return Cloner.Instantiate(original, parent, false, null, null);
-        }
-
         public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) {
             return Cloner.Instantiate(original, parent, instantiateInWorldSpace, null, null);
         }
@@ -115,25 +102,8 @@ namespace UnityEngine {
             return (T)Instantiate((Object)original, position, rotation);
         }
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object {
-            return (T)Instantiate((Object)original, position, rotation, parent);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object {
-            return (T)Instantiate((Object)original, parent);
-        }
-
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object {
             return (T)Instantiate((Object)original, parent, worldPositionStays);
-        }
-
-        public static Object FindObjectOfType(Type type) {
-            foreach (Object o in Engine.FindObjects(type)) return o;
-            return null;
-        }
-
-        public static T FindObjectOfType<T>() where T : Object {
-            return (T)FindObjectOfType(typeof(T));
         }
 
         public static Object[] FindObjectsOfType(Type type) {

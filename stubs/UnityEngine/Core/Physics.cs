@@ -37,10 +37,6 @@ namespace UnityEngine {
             return -1;
         }
 
-        public static string LayerToName(int layer) {
-            return layer >= 0 && layer < names.Length ? names[layer] : "";
-        }
-
         public static int GetMask(params string[] layerNames) {
             int result = 0;
             foreach (string layerName in layerNames) {
@@ -59,8 +55,6 @@ namespace UnityEngine {
             get { return isEnabled; }
             set { isEnabled = value; }
         }
-
-        public bool isTrigger { get; set; }
 
         public Rigidbody attachedRigidbody {
             get { return GetComponentInParent<Rigidbody>(); }
@@ -108,7 +102,6 @@ namespace UnityEngine {
         public Vector3 velocity { get; set; }
         public float mass { get; set; } = 1f;
         public bool isKinematic { get; set; }
-        public bool useGravity { get; set; } = true;
     }
 
     public struct RaycastHit {
@@ -119,10 +112,6 @@ namespace UnityEngine {
 
         public Rigidbody rigidbody {
             get { return collider != null ? collider.attachedRigidbody : null; }
-        }
-
-        public Transform transform {
-            get { return collider != null ? collider.transform : null; }
         }
     }
 
@@ -142,16 +131,6 @@ namespace UnityEngine {
                 }
             }
             return hits.ToArray();
-        }
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) {
-            hitInfo = default(RaycastHit);
-            bool found = false;
-            foreach (RaycastHit hit in RaycastAll(ray, maxDistance, layerMask)) {
-                if (!found || hit.distance < hitInfo.distance) hitInfo = hit;
-                found = true;
-            }
-            return found;
         }
 
         static bool Intersect(Collider c, Ray ray, out float distance) {
@@ -259,9 +238,6 @@ namespace UnityEngine {
     }
 
     public class Rigidbody2D : Component {
-        public Vector2 velocity { get; set; }
-        public float mass { get; set; } = 1f;
-        public bool isKinematic { get; set; }
     }
 
     public struct RaycastHit2D {
@@ -270,14 +246,6 @@ namespace UnityEngine {
         public Vector2 normal { get; internal set; }
         public float distance { get; internal set; }
         public float fraction { get; internal set; }
-
-        public Rigidbody2D rigidbody {
-            get { return collider != null ? collider.attachedRigidbody : null; }
-        }
-
-        public Transform transform {
-            get { return collider != null ? collider.transform : null; }
-        }
 
         public static implicit operator bool(RaycastHit2D hit) {
             return hit.collider != null;

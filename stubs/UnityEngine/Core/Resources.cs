@@ -38,7 +38,6 @@ using System.Text.Json;
 namespace UnityEngine {
     public static class Resources {
         static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
-        static readonly Dictionary<Object, string> paths = new Dictionary<Object, string>();
 
         public static Object Load(string path) {
             return Load(path, typeof(Object));
@@ -54,15 +53,7 @@ namespace UnityEngine {
         }
 
         public static ResourceRequest LoadAsync(string path) {
-            return LoadAsync(path, typeof(Object));
-        }
-
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object {
-            return LoadAsync(path, typeof(T));
-        }
-
-        public static ResourceRequest LoadAsync(string path, Type type) {
-            return new ResourceRequest { loaded = Load(path, type) };
+            return new ResourceRequest { loaded = Load(path) };
         }
 
         public static AsyncOperation UnloadUnusedAssets() {
@@ -85,91 +76,17 @@ namespace UnityEngine {
 
         internal static void Register(string path, Object asset) {
             cache[path] = asset;
-            paths[asset] = path;
-        }
-
-        internal static string PathOf(Object asset) {
-            string path;
-            return paths.TryGetValue(asset, out path) ? path : null;
         }
 
         internal static void ClearCache() {
             cache.Clear();
-            paths.Clear();
         }
     }
 
     public static class JsonUtility {
-        /// <summary>Reads the fields of a new object of type T from JSON in the asset format.</summary>
-        public static T FromJson<T>(string json) {
-            return (T)FromJson(json, typeof(T));
-        }
-
-        public static object FromJson(string json, Type type) {
-            if (typeof(Object).IsAssignableFrom(type)) throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
-            object target = SerializedFields.NewInstance(type);
-            AssetReader.ReadInto(json, target);
-            return target;
-        }
-
         /// <summary>Overwrites the fields named in the JSON on an existing object (also a MonoBehaviour or ScriptableObject).</summary>
         public static void FromJsonOverwrite(string json, object objectToOverwrite) {
             AssetReader.ReadInto(json, objectToOverwrite);
-        }
-
-        /// <summary>Writes the serialized fields of an object; references to assets are {"$ref":path}, others {"instanceID":id}.</summary>
-        public static string ToJson(object obj, bool prettyPrint = false) {
-            if (obj == null) return "";
-            using (MemoryStream stream = new MemoryStream()) {
-                using (Utf8JsonWriter writer = new Utf8JsonWriter(stream, new JsonWriterOptions { Indented = prettyPrint })) {
-                    WriteObject(writer, obj);
-                }
-                return System.Text.Encoding.UTF8.GetString(stream.ToArray());
-            }
-        }
-
-        static void WriteObject(Utf8JsonWriter writer, object obj) {
-            writer.WriteStartObject();
-            foreach (MemberInfo member in AssetReader.WrittenMembers(obj.GetType())) {
-                writer.WritePropertyName(member.Name);
-                FieldInfo f = member as FieldInfo;
-                WriteValue(writer, f != null ? f.GetValue(obj) : ((PropertyInfo)member).GetValue(obj));
-            }
-            writer.WriteEndObject();
-        }
-
-        static void WriteValue(Utf8JsonWriter writer, object value) {
-            if (value == null) {
-                writer.WriteNullValue();
-                return;
-            }
-            Object asset = value as Object;
-            if (asset != null || value is Object) {
-                writer.WriteStartObject();
-                string path = asset != null ? Resources.PathOf(asset) : null;
-                if (path != null) writer.WriteString("$ref", path);
-                else writer.WriteNumber("instanceID", asset != null ? asset.GetInstanceID() : 0);
-                writer.WriteEndObject();
-                return;
-            }
-            switch (value) {
-                case string s: writer.WriteStringValue(s); return;
-                case bool b: writer.WriteBooleanValue(b); return;
-                case Enum e: writer.WriteNumberValue(Convert.ToInt64(e, CultureInfo.InvariantCulture)); return;
-                case float fl: writer.WriteNumberValue(fl); return;
-                case double d: writer.WriteNumberValue(d); return;
-                case char c: writer.WriteStringValue(c.ToString()); return;
-                case IList list:
-                    writer.WriteStartArray();
-                    foreach (object item in list) WriteValue(writer, item);
-                    writer.WriteEndArray();
-                    return;
-            }
-            if (value.GetType().IsPrimitive) {
-                writer.WriteNumberValue(Convert.ToDecimal(value, CultureInfo.InvariantCulture));
-                return;
-            }
-            WriteObject(writer, value);
         }
     }
 
@@ -336,15 +253,6 @@ namespace UnityEngine {
                 members[(type, name)] = result;
             }
             return result;
-        }
-
-        // Members written by JsonUtility.ToJson: serialized fields, or public fields of the engine's own value types.
-        internal static IEnumerable<MemberInfo> WrittenMembers(Type type) {
-            if (SerializedFields.IsEngineType(type)) {
-                foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public)) yield return f;
-                yield break;
-            }
-            foreach (FieldInfo f in SerializedFields.Of(type)) yield return f;
         }
 
         void Fill(object target, JsonElement e) {

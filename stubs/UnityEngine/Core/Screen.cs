@@ -13,12 +13,10 @@ namespace UnityEngine {
     public static class Screen {
         public static int width { get; set; } = 1920;
         public static int height { get; set; } = 1080;
-        public static float dpi { get; set; } = 96f;
     }
 
     public enum CursorMode {
-        Auto = 0,
-        ForceSoftware = 1
+        Auto = 0
     }
 
     /// <summary>The hardware cursor: there is no display, so setting it changes nothing.</summary>

@@ -106,8 +106,6 @@ namespace UnityEngine {
 
     // Instantiate: copies a GameObject hierarchy (or a ScriptableObject) the way Unity does through serialization.
     internal static class Cloner {
-        static readonly FieldInfo[] noFields = new FieldInfo[0];
-
         internal static Object Instantiate(Object original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion? rotation) {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             ScriptableObject so = original as ScriptableObject;

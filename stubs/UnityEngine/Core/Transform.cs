@@ -22,10 +22,6 @@ namespace UnityEngine {
             set { SetParent(value, true); }
         }
 
-        public void SetParent(Transform parent) {
-            SetParent(parent, true);
-        }
-
         public void SetParent(Transform newParent, bool worldPositionStays) {
             if (newParent == parentTransform) return;
             for (Transform t = newParent; t != null; t = t.parentTransform) {
@@ -86,13 +82,6 @@ namespace UnityEngine {
             return current;
         }
 
-        public bool IsChildOf(Transform parent) {
-            for (Transform t = this; t != null; t = t.parentTransform) {
-                if (t == parent) return true;
-            }
-            return false;
-        }
-
         public int GetSiblingIndex() {
             return parentTransform != null ? parentTransform.children.IndexOf(this) : 0;
         }
@@ -106,10 +95,6 @@ namespace UnityEngine {
 
         public void SetAsFirstSibling() {
             SetSiblingIndex(0);
-        }
-
-        public void SetAsLastSibling() {
-            SetSiblingIndex(int.MaxValue);
         }
 
         public IEnumerator GetEnumerator() {
@@ -167,10 +152,6 @@ namespace UnityEngine {
             get { return rotation * Vector3.right; }
         }
 
-        public Vector3 up {
-            get { return rotation * Vector3.up; }
-        }
-
         public Matrix4x4 localToWorldMatrix {
             get {
                 Matrix4x4 local = Matrix4x4.TRS(localPos, localRot, localScl);
@@ -198,16 +179,8 @@ namespace UnityEngine {
             return Unscale(Quaternion.Inverse(localRot) * (p - localPos));
         }
 
-        public Vector3 InverseTransformPoint(float x, float y, float z) {
-            return InverseTransformPoint(new Vector3(x, y, z));
-        }
-
         public Vector3 TransformDirection(Vector3 direction) {
             return rotation * direction;
-        }
-
-        public Vector3 InverseTransformDirection(Vector3 direction) {
-            return Quaternion.Inverse(rotation) * direction;
         }
 
         public Vector3 TransformVector(Vector3 vector) {
@@ -232,24 +205,6 @@ namespace UnityEngine {
 
         public void Translate(Vector3 translation, Space relativeTo) {
             position += relativeTo == Space.World ? translation : TransformDirection(translation);
-        }
-
-        public void Translate(float x, float y, float z) {
-            Translate(new Vector3(x, y, z), Space.Self);
-        }
-
-        public void Rotate(Vector3 eulers, Space relativeTo = Space.Self) {
-            Quaternion q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self) localRotation = localRot * q;
-            else rotation = q * rotation;
-        }
-
-        public void LookAt(Transform target) {
-            LookAt(target.position, Vector3.up);
-        }
-
-        public void LookAt(Vector3 worldPosition) {
-            LookAt(worldPosition, Vector3.up);
         }
 
         public void LookAt(Vector3 worldPosition, Vector3 worldUp) {
@@ -321,14 +276,6 @@ namespace UnityEngine {
             int i = (int)axis;
             delta[i] = size - (anchorMax[i] - anchorMin[i]) * parentSize[i];
             sizeDelta = delta;
-        }
-
-        public void GetWorldCorners(Vector3[] fourCornersArray) {
-            Rect r = rect;
-            fourCornersArray[0] = TransformPoint(new Vector3(r.xMin, r.yMin, 0f));
-            fourCornersArray[1] = TransformPoint(new Vector3(r.xMin, r.yMax, 0f));
-            fourCornersArray[2] = TransformPoint(new Vector3(r.xMax, r.yMax, 0f));
-            fourCornersArray[3] = TransformPoint(new Vector3(r.xMax, r.yMin, 0f));
         }
     }
 }

@@ -1,15 +1,12 @@
 // Stand-in for UnityEngine: AnimationCurve, Keyframe and WrapMode (Hermite evaluation over the key tangents, as Unity does).
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine {
     public enum WrapMode {
         Once = 1,
         Loop = 2,
         PingPong = 4,
-        Default = 0,
-        ClampForever = 8,
-        Clamp = 1
+        ClampForever = 8
     }
 
     [Serializable]
@@ -18,7 +15,6 @@ namespace UnityEngine {
         [SerializeField] float m_Value;
         [SerializeField] float m_InTangent;
         [SerializeField] float m_OutTangent;
-        [SerializeField] int m_TangentMode;
 
         public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
         public Keyframe(float time, float value, float inTangent, float outTangent) {
@@ -26,14 +22,12 @@ namespace UnityEngine {
             m_Value = value;
             m_InTangent = inTangent;
             m_OutTangent = outTangent;
-            m_TangentMode = 0;
         }
 
         public float time { get { return m_Time; } set { m_Time = value; } }
         public float value { get { return m_Value; } set { m_Value = value; } }
         public float inTangent { get { return m_InTangent; } set { m_InTangent = value; } }
         public float outTangent { get { return m_OutTangent; } set { m_OutTangent = value; } }
-        public int tangentMode { get { return m_TangentMode; } set { m_TangentMode = value; } }
     }
 
     [Serializable]
@@ -55,10 +49,7 @@ namespace UnityEngine {
             }
         }
 
-        public Keyframe this[int index] { get { return Curve[index]; } }
         public int length { get { return Curve.Length; } }
-        public WrapMode preWrapMode { get { return m_PreInfinity; } set { m_PreInfinity = value; } }
-        public WrapMode postWrapMode { get { return m_PostInfinity; } set { m_PostInfinity = value; } }
 
         Keyframe[] Curve { get { return m_Curve ?? (m_Curve = new Keyframe[0]); } }
 
@@ -93,63 +84,6 @@ namespace UnityEngine {
             float t2 = t * t, t3 = t2 * t;
             float m0 = k0.outTangent * dt, m1 = k1.inTangent * dt;
             return (2f * t3 - 3f * t2 + 1f) * k0.value + (t3 - 2f * t2 + t) * m0 + (-2f * t3 + 3f * t2) * k1.value + (t3 - t2) * m1;
-        }
-
-        /// <summary>Adds a key with smooth tangents; returns its index, or -1 when a key already sits at that time.</summary>
-        public int AddKey(float time, float value) {
-            int index = AddKey(new Keyframe(time, value));
-            if (index >= 0) SmoothTangents(index, 0f);
-            return index;
-        }
-
-        public int AddKey(Keyframe key) {
-            List<Keyframe> list = new List<Keyframe>(Curve);
-            for (int i = 0; i < list.Count; i++) {
-                if (list[i].time == key.time) return -1;
-            }
-            int index = 0;
-            while (index < list.Count && list[index].time < key.time) index++;
-            list.Insert(index, key);
-            m_Curve = list.ToArray();
-            return index;
-        }
-
-        public int MoveKey(int index, Keyframe key) {
-            RemoveKey(index);
-            return AddKey(key);
-        }
-
-        public void RemoveKey(int index) {
-            List<Keyframe> list = new List<Keyframe>(Curve);
-            list.RemoveAt(index);
-            m_Curve = list.ToArray();
-        }
-
-        public void SmoothTangents(int index, float weight) {
-            Keyframe[] k = Curve;
-            if (index < 0 || index >= k.Length) return;
-            float tangent = 0f;
-            if (index > 0 && index < k.Length - 1) {
-                float dt = k[index + 1].time - k[index - 1].time;
-                if (dt > 0f) tangent = (k[index + 1].value - k[index - 1].value) / dt;
-            }
-            k[index].inTangent = tangent;
-            k[index].outTangent = tangent;
-        }
-
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value) {
-            return Linear(timeStart, value, timeEnd, value);
-        }
-
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd) {
-            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            float tangent = (valueEnd - valueStart) / (timeEnd - timeStart);
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
-        }
-
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd) {
-            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
         }
 
         public bool Equals(AnimationCurve other) {

@@ -24,28 +24,12 @@ namespace UnityEngine {
             Encapsulate(bounds.center - bounds.extents);
             Encapsulate(bounds.center + bounds.extents);
         }
-        public void Expand(float amount) {
-            amount *= 0.5f;
-            extents += new Vector3(amount, amount, amount);
-        }
-        public void Expand(Vector3 amount) { extents += amount * 0.5f; }
 
-        public bool Intersects(Bounds bounds) {
-            return min.x <= bounds.max.x && max.x >= bounds.min.x
-                && min.y <= bounds.max.y && max.y >= bounds.min.y
-                && min.z <= bounds.max.z && max.z >= bounds.min.z;
-        }
         public bool Contains(Vector3 point) {
             Vector3 lo = min, hi = max;
             return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
         }
-        public Vector3 ClosestPoint(Vector3 point) { return Vector3.Max(min, Vector3.Min(max, point)); }
-        public float SqrDistance(Vector3 point) { return (ClosestPoint(point) - point).sqrMagnitude; }
 
-        public bool IntersectRay(Ray ray) {
-            float distance;
-            return IntersectRay(ray, out distance);
-        }
         public bool IntersectRay(Ray ray, out float distance) {
             float tMin = float.NegativeInfinity, tMax = float.PositiveInfinity;
             Vector3 lo = min, hi = max;

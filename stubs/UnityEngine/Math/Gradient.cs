@@ -38,22 +38,6 @@ namespace UnityEngine {
             }
         }
 
-        public GradientAlphaKey[] alphaKeys {
-            get { return (GradientAlphaKey[])(m_AlphaKeys ?? new GradientAlphaKey[0]).Clone(); }
-            set {
-                GradientAlphaKey[] keys = value == null ? new GradientAlphaKey[0] : (GradientAlphaKey[])value.Clone();
-                Array.Sort(keys, (a, b) => a.time.CompareTo(b.time));
-                m_AlphaKeys = keys;
-            }
-        }
-
-        public GradientMode mode { get { return m_Mode; } set { m_Mode = value; } }
-
-        public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys) {
-            this.colorKeys = colorKeys;
-            this.alphaKeys = alphaKeys;
-        }
-
         public Color Evaluate(float time) {
             time = Mathf.Clamp01(time);
             Color c = EvaluateColor(m_ColorKeys, time);

@@ -46,8 +46,6 @@ namespace UnityEngine {
         public float sqrMagnitude { get { return x * x + y * y + z * z; } }
         public Vector3 normalized { get { return Normalize(this); } }
 
-        public void Set(float newX, float newY, float newZ) { x = newX; y = newY; z = newZ; }
-        public void Scale(Vector3 scale) { x *= scale.x; y *= scale.y; z *= scale.z; }
         public void Normalize() { this = Normalize(this); }
 
         public static Vector3 Normalize(Vector3 value) {
@@ -63,9 +61,6 @@ namespace UnityEngine {
         }
         public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
         public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
-        public static float Angle(Vector3 from, Vector3 to) {
-            return Mathf.Acos(Mathf.Clamp(Dot(from.normalized, to.normalized), -1f, 1f)) * Mathf.Rad2Deg;
-        }
         public static Vector3 Min(Vector3 lhs, Vector3 rhs) {
             return new Vector3(Mathf.Min(lhs.x, rhs.x), Mathf.Min(lhs.y, rhs.y), Mathf.Min(lhs.z, rhs.z));
         }
@@ -80,40 +75,7 @@ namespace UnityEngine {
         public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) {
             return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
         }
-        public static Vector3 Slerp(Vector3 a, Vector3 b, float t) {
-            t = Mathf.Clamp01(t);
-            float magA = a.magnitude, magB = b.magnitude;
-            if (magA < kEpsilon || magB < kEpsilon) return LerpUnclamped(a, b, t);
-            Vector3 dirA = a / magA, dirB = b / magB;
-            float angle = Mathf.Acos(Mathf.Clamp(Dot(dirA, dirB), -1f, 1f));
-            float mag = Mathf.LerpUnclamped(magA, magB, t);
-            if (angle < kEpsilon) return LerpUnclamped(dirA, dirB, t).normalized * mag;
-            Vector3 axis = Cross(dirA, dirB);
-            if (axis.sqrMagnitude < kEpsilon) axis = Cross(dirA, Mathf.Abs(dirA.x) < 0.9f ? right : up);
-            return Quaternion.AngleAxis(angle * t * Mathf.Rad2Deg, axis) * dirA * mag;
-        }
-        public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta) {
-            Vector3 delta = target - current;
-            float mag = delta.magnitude;
-            if (mag <= maxDistanceDelta || mag < float.Epsilon) return target;
-            return current + delta / mag * maxDistanceDelta;
-        }
-        public static Vector3 Reflect(Vector3 inDirection, Vector3 inNormal) {
-            return -2f * Dot(inNormal, inDirection) * inNormal + inDirection;
-        }
-        public static Vector3 Project(Vector3 vector, Vector3 onNormal) {
-            float num = Dot(onNormal, onNormal);
-            if (num < Mathf.Epsilon) return zero;
-            return onNormal * Dot(vector, onNormal) / num;
-        }
-        public static Vector3 ProjectOnPlane(Vector3 vector, Vector3 planeNormal) { return vector - Project(vector, planeNormal); }
 
-        public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime) {
-            return SmoothDamp(current, target, ref currentVelocity, smoothTime, Mathf.Infinity, Time.deltaTime);
-        }
-        public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed) {
-            return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
-        }
         public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed, float deltaTime) {
             smoothTime = Mathf.Max(0.0001f, smoothTime);
             float omega = 2f / smoothTime;

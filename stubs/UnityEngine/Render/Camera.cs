@@ -4,27 +4,11 @@ using System.Collections.Generic;
 
 namespace UnityEngine {
     public enum CameraClearFlags {
-        Skybox = 1,
-        Color = 2,
-        SolidColor = 2,
-        Depth = 3,
-        Nothing = 4
+        Skybox = 1
     }
 
     public enum RenderingPath {
-        UsePlayerSettings = -1,
-        VertexLit = 0,
-        Forward = 1,
-        DeferredLighting = 2,
-        DeferredShading = 3
-    }
-
-    [Flags]
-    public enum DepthTextureMode {
-        None = 0,
-        Depth = 1,
-        DepthNormals = 2,
-        MotionVectors = 4
+        UsePlayerSettings = -1
     }
 
     public class Skybox : Behaviour {
@@ -41,14 +25,10 @@ namespace UnityEngine {
         [SerializeField] float m_FarClipPlane = 1000f;
         [SerializeField] float m_Depth;
         [SerializeField] int m_CullingMask = -1;
-        [SerializeField] int m_EventMask = -1;
         [SerializeField] CameraClearFlags m_ClearFlags = CameraClearFlags.Skybox;
         [SerializeField] Color m_BackGroundColor = new Color(0.192f, 0.302f, 0.475f, 0f);
         [SerializeField] Rect m_NormalizedViewPortRect = new Rect(0f, 0f, 1f, 1f);
-        [SerializeField] RenderTexture m_TargetTexture;
         [SerializeField] RenderingPath m_RenderingPath = RenderingPath.UsePlayerSettings;
-        [SerializeField] bool m_HDR;
-        [SerializeField] bool m_OcclusionCulling = true;
         float fixedAspect = -1f;
 
         /// <summary>The first enabled camera tagged "MainCamera" in the scene.</summary>
@@ -72,41 +52,28 @@ namespace UnityEngine {
                 return result.ToArray();
             }
         }
-        public static int allCamerasCount { get { return allCameras.Length; } }
-        public static Camera current { get; internal set; }
 
         public bool orthographic { get { return orthographicMode; } set { orthographicMode = value; } }
         public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
-        public float fieldOfView { get { return m_FieldOfView; } set { m_FieldOfView = value; } }
         public float nearClipPlane { get { return m_NearClipPlane; } set { m_NearClipPlane = value; } }
         public float farClipPlane { get { return m_FarClipPlane; } set { m_FarClipPlane = value; } }
         public float depth { get { return m_Depth; } set { m_Depth = value; } }
         public int cullingMask { get { return m_CullingMask; } set { m_CullingMask = value; } }
-        public int eventMask { get { return m_EventMask; } set { m_EventMask = value; } }
         public CameraClearFlags clearFlags { get { return m_ClearFlags; } set { m_ClearFlags = value; } }
         public Color backgroundColor { get { return m_BackGroundColor; } set { m_BackGroundColor = value; } }
-        public RenderTexture targetTexture { get { return m_TargetTexture; } set { m_TargetTexture = value; } }
         public RenderingPath renderingPath { get { return m_RenderingPath; } set { m_RenderingPath = value; } }
-        public bool hdr { get { return m_HDR; } set { m_HDR = value; } }
-        public bool useOcclusionCulling { get { return m_OcclusionCulling; } set { m_OcclusionCulling = value; } }
-        public DepthTextureMode depthTextureMode { get; set; }
 
-        public Rect rect { get { return m_NormalizedViewPortRect; } set { m_NormalizedViewPortRect = value; } }
         public Rect pixelRect {
             get {
-                float w = TargetWidth, h = TargetHeight;
+                float w = Screen.width, h = Screen.height;
                 Rect r = m_NormalizedViewPortRect;
                 return new Rect(r.x * w, r.y * h, r.width * w, r.height * h);
             }
             set {
-                float w = TargetWidth, h = TargetHeight;
+                float w = Screen.width, h = Screen.height;
                 m_NormalizedViewPortRect = new Rect(value.x / w, value.y / h, value.width / w, value.height / h);
             }
         }
-        public int pixelWidth { get { return (int)pixelRect.width; } }
-        public int pixelHeight { get { return (int)pixelRect.height; } }
-        float TargetWidth { get { return m_TargetTexture != null ? m_TargetTexture.width : Screen.width; } }
-        float TargetHeight { get { return m_TargetTexture != null ? m_TargetTexture.height : Screen.height; } }
 
         /// <summary>Width over height of the viewport unless set.</summary>
         public float aspect {
@@ -116,22 +83,6 @@ namespace UnityEngine {
                 return p.height > 0f ? p.width / p.height : 1f;
             }
             set { fixedAspect = value; }
-        }
-        public void ResetAspect() { fixedAspect = -1f; }
-
-        public Matrix4x4 cameraToWorldMatrix { get { return worldToCameraMatrix.inverse; } }
-        /// <summary>World to view space (OpenGL convention: the camera looks down -z).</summary>
-        public Matrix4x4 worldToCameraMatrix {
-            get { return Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one).inverse; }
-        }
-        public Matrix4x4 projectionMatrix {
-            get {
-                if (orthographicMode) {
-                    float h = m_OrthographicSize, w = h * aspect;
-                    return Matrix4x4.Ortho(-w, w, -h, h, m_NearClipPlane, m_FarClipPlane);
-                }
-                return Matrix4x4.Perspective(m_FieldOfView, aspect, m_NearClipPlane, m_FarClipPlane);
-            }
         }
 
         // Half extents of the view at a distance in front of the camera.
@@ -182,31 +133,6 @@ namespace UnityEngine {
         }
         public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewportPoint(position)); }
 
-        public void Render() { }
-        public bool RenderToCubemap(Cubemap cubemap) { return cubemap != null; }
-        public bool RenderToCubemap(Cubemap cubemap, int faceMask) { return cubemap != null; }
         public bool RenderToCubemap(RenderTexture cubemap) { return cubemap != null && cubemap.isCubemap; }
-        public bool RenderToCubemap(RenderTexture cubemap, int faceMask) { return cubemap != null && cubemap.isCubemap; }
-        public void SetReplacementShader(Shader shader, string replacementTag) { }
-        public void ResetReplacementShader() { }
-
-        public void CopyFrom(Camera other) {
-            orthographicMode = other.orthographicMode;
-            m_OrthographicSize = other.m_OrthographicSize;
-            m_FieldOfView = other.m_FieldOfView;
-            m_NearClipPlane = other.m_NearClipPlane;
-            m_FarClipPlane = other.m_FarClipPlane;
-            m_Depth = other.m_Depth;
-            m_CullingMask = other.m_CullingMask;
-            m_EventMask = other.m_EventMask;
-            m_ClearFlags = other.m_ClearFlags;
-            m_BackGroundColor = other.m_BackGroundColor;
-            m_NormalizedViewPortRect = other.m_NormalizedViewPortRect;
-            m_TargetTexture = other.m_TargetTexture;
-            m_RenderingPath = other.m_RenderingPath;
-            fixedAspect = other.fixedAspect;
-            transform.position = other.transform.position;
-            transform.rotation = other.transform.rotation;
-        }
     }
 }

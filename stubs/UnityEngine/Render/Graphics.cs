@@ -25,10 +25,5 @@ namespace UnityEngine {
             RenderBuffer first = colorBuffers != null && colorBuffers.Length > 0 ? colorBuffers[0] : new RenderBuffer();
             SetRenderTarget(first, depthBuffer);
         }
-
-        public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer) { }
-        public static void DrawMesh(Mesh mesh, Vector3 position, Quaternion rotation, Material material, int layer) { }
-        public static void DrawTexture(Rect screenRect, Texture texture) { }
-        public static void DrawTexture(Rect screenRect, Texture texture, Material mat) { }
     }
 }

@@ -4,11 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine {
     public enum MeshTopology {
-        Triangles = 0,
-        Quads = 2,
-        Lines = 3,
-        LineStrip = 4,
-        Points = 5
+        Triangles = 0
     }
 
     public struct CombineInstance {
@@ -19,10 +15,7 @@ namespace UnityEngine {
 
     public class Mesh : Object {
         [SerializeField] Vector3[] m_Vertices = new Vector3[0];
-        [SerializeField] Vector3[] m_Normals = new Vector3[0];
-        [SerializeField] Vector4[] m_Tangents = new Vector4[0];
         [SerializeField] Vector2[] m_UV = new Vector2[0];
-        [SerializeField] Vector2[] m_UV2 = new Vector2[0];
         [SerializeField] Color[] m_Colors = new Color[0];
         [SerializeField] List<int[]> m_Indices = new List<int[]> { new int[0] };
         [SerializeField] List<MeshTopology> m_Topologies = new List<MeshTopology> { MeshTopology.Triangles };
@@ -33,24 +26,8 @@ namespace UnityEngine {
         static T[] Copy<T>(T[] array) { return array == null ? new T[0] : (T[])array.Clone(); }
 
         public Vector3[] vertices { get { return Copy(m_Vertices); } set { m_Vertices = Copy(value); RecalculateBounds(); } }
-        public Vector3[] normals { get { return Copy(m_Normals); } set { m_Normals = Copy(value); } }
-        public Vector4[] tangents { get { return Copy(m_Tangents); } set { m_Tangents = Copy(value); } }
         public Vector2[] uv { get { return Copy(m_UV); } set { m_UV = Copy(value); } }
-        public Vector2[] uv2 { get { return Copy(m_UV2); } set { m_UV2 = Copy(value); } }
         public Color[] colors { get { return Copy(m_Colors); } set { m_Colors = Copy(value); } }
-        public Color32[] colors32 {
-            get {
-                Color32[] result = new Color32[m_Colors.Length];
-                for (int i = 0; i < result.Length; i++) result[i] = m_Colors[i];
-                return result;
-            }
-            set {
-                Color[] result = new Color[value == null ? 0 : value.Length];
-                for (int i = 0; i < result.Length; i++) result[i] = value[i];
-                m_Colors = result;
-            }
-        }
-        public int vertexCount { get { return m_Vertices.Length; } }
         public Bounds bounds { get { return m_LocalAABB; } set { m_LocalAABB = value; } }
 
         public int subMeshCount {
@@ -74,10 +51,7 @@ namespace UnityEngine {
             }
         }
 
-        public int[] GetTriangles(int submesh) { return m_Topologies[submesh] == MeshTopology.Triangles ? Copy(m_Indices[submesh]) : new int[0]; }
-        public void SetTriangles(int[] triangles, int submesh) { SetIndices(triangles, MeshTopology.Triangles, submesh); }
         public int[] GetIndices(int submesh) { return Copy(m_Indices[submesh]); }
-        public MeshTopology GetTopology(int submesh) { return m_Topologies[submesh]; }
         public void SetIndices(int[] indices, MeshTopology topology, int submesh) {
             if (submesh >= subMeshCount) subMeshCount = submesh + 1;
             m_Indices[submesh] = Copy(indices);
@@ -87,10 +61,7 @@ namespace UnityEngine {
         public void Clear() { Clear(true); }
         public void Clear(bool keepVertexLayout) {
             m_Vertices = new Vector3[0];
-            m_Normals = new Vector3[0];
-            m_Tangents = new Vector4[0];
             m_UV = new Vector2[0];
-            m_UV2 = new Vector2[0];
             m_Colors = new Color[0];
             m_Indices = new List<int[]> { new int[0] };
             m_Topologies = new List<MeshTopology> { MeshTopology.Triangles };
@@ -112,26 +83,9 @@ namespace UnityEngine {
             m_LocalAABB = b;
         }
 
-        public void RecalculateNormals() {
-            Vector3[] n = new Vector3[m_Vertices.Length];
-            int[] tris = triangles;
-            for (int i = 0; i + 2 < tris.Length; i += 3) {
-                Vector3 a = m_Vertices[tris[i]], b = m_Vertices[tris[i + 1]], c = m_Vertices[tris[i + 2]];
-                Vector3 face = Vector3.Cross(b - a, c - a);
-                n[tris[i]] += face;
-                n[tris[i + 1]] += face;
-                n[tris[i + 2]] += face;
-            }
-            for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
-            m_Normals = n;
-        }
-
         internal void CopyFrom(Mesh source) {
             m_Vertices = Copy(source.m_Vertices);
-            m_Normals = Copy(source.m_Normals);
-            m_Tangents = Copy(source.m_Tangents);
             m_UV = Copy(source.m_UV);
-            m_UV2 = Copy(source.m_UV2);
             m_Colors = Copy(source.m_Colors);
             m_Indices = new List<int[]>();
             foreach (int[] indices in source.m_Indices) m_Indices.Add(Copy(indices));
@@ -139,16 +93,9 @@ namespace UnityEngine {
             m_LocalAABB = source.m_LocalAABB;
         }
 
-        public void MarkDynamic() { }
-        public void UploadMeshData(bool markNoLogerReadable) { }
-        public void Optimize() { }
-
         /// <summary>Merges the meshes (through their matrices if asked) into this one; one submesh unless mergeSubMeshes is false.</summary>
-        public void CombineMeshes(CombineInstance[] combine) { CombineMeshes(combine, true, true); }
-        public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes) { CombineMeshes(combine, mergeSubMeshes, true); }
         public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices) {
             List<Vector3> verts = new List<Vector3>();
-            List<Vector3> norms = new List<Vector3>();
             List<Vector2> uvs = new List<Vector2>();
             List<Color> cols = new List<Color>();
             List<int[]> subs = new List<int[]>();
@@ -161,7 +108,6 @@ namespace UnityEngine {
                 Matrix4x4 matrix = useMatrices ? ci.transform : Matrix4x4.identity;
                 foreach (Vector3 v in m.m_Vertices) verts.Add(matrix.MultiplyPoint3x4(v));
                 for (int i = 0; i < m.m_Vertices.Length; i++) {
-                    norms.Add(i < m.m_Normals.Length ? matrix.MultiplyVector(m.m_Normals[i]).normalized : Vector3.zero);
                     uvs.Add(i < m.m_UV.Length ? m.m_UV[i] : Vector2.zero);
                     cols.Add(i < m.m_Colors.Length ? m.m_Colors[i] : Color.white);
                 }
@@ -178,7 +124,6 @@ namespace UnityEngine {
             }
             Clear(false);
             m_Vertices = verts.ToArray();
-            m_Normals = norms.ToArray();
             m_UV = uvs.ToArray();
             m_Colors = cols.ToArray();
             if (mergeSubMeshes || subs.Count == 0) {
