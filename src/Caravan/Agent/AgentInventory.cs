@@ -64,7 +64,7 @@ namespace Caravan.Agent
 
         public override bool AddItem(ItemRecord item, bool removeFromOwner=true, bool notify=false)
         {
-                var success = base.AddItem(item, notify);
+                var success = base.AddItem(item, removeFromOwner, notify);
                 if(success)
                 {
                     item.OwnerAgent = ownerAgent;
