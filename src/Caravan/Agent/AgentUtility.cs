@@ -24,7 +24,7 @@ namespace Caravan.Agent {
       agentRecord = agentSettings.CreateRecord(nameOverride, caravanRecord, subCaravanRecordGUID);
 
       // add to global player record
-      if (agentRecord) {
+      if (agentRecord && LocalPlayer.Instance != null && LocalPlayer.Instance.Record != null) {
         LocalPlayer.Instance.Record.AddAgent(agentRecord);
       }
 
