@@ -39,7 +39,7 @@ namespace Caravan.Agent {
 
     public bool IsFlying {
       get {
-        return type == AnimalType.FlyingCarpet || type == AnimalType.Horse;
+        return type == AnimalType.FlyingCarpet;
       }
     }
 
