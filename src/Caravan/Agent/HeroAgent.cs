@@ -158,7 +158,7 @@ namespace Caravan.Agent
                     ? t.Root.transform
                     : tentInstance.transform).localScale = ((tentPrefabComponent && tentPrefabComponent.Root)
                     ? tentPrefabComponent.Root.transform
-                    : tentPrefabComponent.transform).localScale;
+                    : tentPrefab.transform).localScale;
 
                 // Tween into popping up
                 Go.from((t && t.Root) ? t.Root.transform : tentInstance.transform, 1f, new GoTweenConfig()
