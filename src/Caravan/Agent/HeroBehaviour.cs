@@ -152,7 +152,7 @@ namespace Caravan.Agent {
     public SkillSettings GetSkill(string skillSettingsId) {
       for (int i = skills.Length, i0 = 0; i0 < i; ++i0) {
         var skillSettings = skills[i0];
-        if (skillSettings.Id == skillSettingsId) {
+        if (skillSettings != null && skillSettings.Id == skillSettingsId) {
           return skillSettings;
         }
       }
