@@ -59,7 +59,10 @@ namespace Caravan.Agent.Skills {
                 string guid = buffGuids[i];
                 BuffRecord buffRecord = heroRecord.Record.GetBuffByGuid(guid);
                 if(buffRecord) {
-                    return buffRecord.GetBuffComponentRecord(component);
+                    BuffComponentRecord componentRecord = buffRecord.GetBuffComponentRecord(component);
+                    if(componentRecord != null) {
+                        return componentRecord;
+                    }
                 }
             }
             return null;
