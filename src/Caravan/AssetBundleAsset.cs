@@ -21,19 +21,14 @@ namespace Caravan
         [SerializeField]
         private SerializedAsset android;
 
-        [SerializeField]
         public string AssetBundle { get { return this.assetBundle; } }
 
-        [SerializeField]
         public SerializedAsset DefaultAsset { get { return this.defaultAsset; } }
 
-        [SerializeField]
         public SerializedAsset IPhone { get { return this.iPhone; } }
 
-        [SerializeField]
         public SerializedAsset IPad { get { return this.iPad; } }
 
-        [SerializeField]
         public SerializedAsset Android { get { return this.android; } }
     }
 }
