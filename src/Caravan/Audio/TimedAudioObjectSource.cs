@@ -31,7 +31,7 @@ namespace Caravan.Audio
         /// <param name="audioObject">Audio</param>
         public override void Play(AudioObject audioObject = null)
         {
-            base.Play(null);
+            base.Play(audioObject);
 
             Update();
         }
