@@ -48,6 +48,11 @@ namespace Caravan.Buffs
         // Update this buff component
         protected override void UpdateInternal(AgentRecord agent)
         {
+            if (!targetAgent)
+            {
+                return;
+            }
+            agent = targetAgent;
             CaravanTime time = GameTimeManager.Instance.Time;
             if (time >= nextHealTime)
             {
