@@ -333,8 +333,9 @@ namespace Caravan
                 // Update resting timer.
                 if (Record.MovementState == CaravanMovementState.Resting)
                 {
-                    if (GameTimeManager.Instance.Time >= restingFinishedTime)
+                    if (restingFinishedTime >= (CaravanTime)0f && GameTimeManager.Instance.Time >= restingFinishedTime)
                     {
+                        restingFinishedTime = (CaravanTime)(-1f);
                         UIMessageBox.Instance.Show("MessageBox.Headline.DoneResting", "MessageBox.Text.DoneResting", false, false, null, null, new[] {
                                 new ButtonCallback("MessageBox.Button.Label.OK", () => { CancelResting(); }),
                             });

@@ -296,6 +296,21 @@ namespace Caravan.Tests.Travel
         }
 
         [Fact]
+        public void B5_RestWhileStoppedOnTheRouteShowsTheMessageOnce()
+        {
+            Run("travel Bosra");
+            RunUntil(() => Caravan.MovementState == CaravanMovementState.QuickTravel, 60f);
+            Caravan.Controller.Stop();
+            Frames(1);
+
+            Run("rest 1");
+            RunUntil(() => !MonoBehaviourSingleton<UIMessageBox>.Instance.IsHiding, 60f);
+            Assert.Contains("Clicked OK.", Run("ok"));
+            Frames(20);
+            Assert.Contains("No message box is shown.", Run("ok"));
+        }
+
+        [Fact]
         public void B6_SpeedButtonsChangeSpeedAndWaterUse()
         {
             List<SpeedChangedEvent> changes = Listen<SpeedChangedEvent>();
