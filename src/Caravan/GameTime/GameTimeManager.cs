@@ -480,6 +480,7 @@ namespace Caravan.GameTime
 				gameTime = (CaravanTime)0f;
 
 			period = GetDayPeriod(gameTime.GetTimeOfDay());
+			lastHealthDrainEvent = gameTime - (CaravanTime)((float)gameTime % (float)timeOfHealthDrainPeriod);
         }
 
 		/// <summary>

@@ -218,6 +218,21 @@ namespace Caravan.Tests.Travel
         }
 
         [Fact]
+        public void B3_HealthDrainsGoOnAfterLoadingAnEarlierSave()
+        {
+            GameTimeManager time = GameTimeManager.Instance;
+            Run("rest 6");
+            RunUntil(() => time.Time - GameSettings.InitialTime >= 300f, 100f);
+            Run("checkpoint");
+
+            List<HealthDrainEvent> drains = Listen<HealthDrainEvent>();
+            Run("rest 2");
+            CaravanTime loaded = time.Time;
+            RunUntil(() => time.Time - loaded >= 60f, 100f);
+            Assert.NotEmpty(drains);
+        }
+
+        [Fact]
         public void B4_TravelDrinksTheEmptiestWaterskinAndTires()
         {
             Run("travel Bosra");
