@@ -569,6 +569,7 @@ namespace Caravan.Rendering
             {
                 currentTransformTween.destroy();
                 currentTransformTween = null;
+                Flag = defaultFlag;
             }
 
             if (smooth == true)
@@ -598,7 +599,13 @@ namespace Caravan.Rendering
 
         public void AddOutline(GameObject go)
         {
-            outlineRenderers.AddRange(go.GetComponentsInChildren<Renderer>(true));
+            foreach (Renderer r in go.GetComponentsInChildren<Renderer>(true))
+            {
+                if (!outlineRenderers.Contains(r))
+                {
+                    outlineRenderers.Add(r);
+                }
+            }
         }
 
         public void RemoveOutline(GameObject go)
