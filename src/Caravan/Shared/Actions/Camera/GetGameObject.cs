@@ -23,7 +23,7 @@ namespace Caravan.Shared.Actions.Camera
 		public override void OnStateEnter()
 		{
 			base.OnStateEnter();
-			this.result = CameraController.Instance.cachedGameObject;
+			this.result.Value = CameraController.Instance.cachedGameObject;
 		}
 
 		#endregion
