@@ -34,6 +34,7 @@ namespace Caravan.UI.Dialogs.Duel
         public void Show(BarterSetup barterSetup, HeroRecord playerHeroRecord, HeroRecord opponentHeroRecord, Action onHide = null, Action onCompleted = null)
         {
             this.barterSetup = barterSetup;
+            shoppingCart = null;
             shoppingCartGroup.SetActive(false);
             Show(playerHeroRecord, opponentHeroRecord, barterSetup.NumberOfRounds, onHide, onCompleted);
         }
