@@ -369,7 +369,7 @@ namespace Caravan.UI.Dialogs
                 int maxXP = GameSettings.GetMaxXP(hero.Rank);
                 int rangeXP = maxXP - minXP;
 
-                float xp = (currentXP) / (maxXP);
+                float xp = rangeXP > 0 ? (currentXP - minXP) / (rangeXP) : 1f;
                 heroXPBar.fillAmount = xp;
 
                 // hero combat attributes - Offense, Defense, Guile
