@@ -383,7 +383,7 @@ namespace Caravan.UI
                 }
                 else
                 {
-                    scrollview.MoveRelative(resultPosition);
+                    scrollview.MoveRelative(-delta);
                     scrollview.RestrictWithinBounds(true);
                 }
 
