@@ -19,6 +19,11 @@ namespace Caravan.UI
 			UIEventListener.Get(gameObject).onClick += HandleClick;
 		}
 		
+		private void OnDestroy()
+		{
+			Singleton<EventSystem>.Instance.RemoveListener<QuestStarted>(HandleQuestStartedEvent);
+		}
+		
 		private void HandleClick(GameObject go)
 		{
 			HideEffect();
