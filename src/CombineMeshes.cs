@@ -23,6 +23,7 @@ public class CombineMeshes : CachedMonoBehaviour
         {
             filter = this.gameObject.AddComponent<MeshFilter>();
         }
+        filters = System.Array.FindAll(filters, f => f != filter);
         var combine = new CombineInstance[filters.Length];
 
         for (int i = filters.Length, j = 0; j < i; j++)
