@@ -89,7 +89,15 @@ public class ConstrainTransform : CachedMonoBehaviour
             || (constraints & TransformConstraints.FreezeRotationZ) == TransformConstraints.FreezeRotationZ
             )
         {
-            q = initialRotation;
+            Vector3 e = q.eulerAngles;
+            Vector3 ie = initialRotation.eulerAngles;
+            if ((constraints & TransformConstraints.FreezeRotationX) == TransformConstraints.FreezeRotationX)
+                e.x = ie.x;
+            if ((constraints & TransformConstraints.FreezeRotationY) == TransformConstraints.FreezeRotationY)
+                e.y = ie.y;
+            if ((constraints & TransformConstraints.FreezeRotationZ) == TransformConstraints.FreezeRotationZ)
+                e.z = ie.z;
+            q = Quaternion.Euler(e);
             p2 = true;
         }
         
