@@ -41,7 +41,7 @@ public static class CounterTools
 		float fakeValue = value;
 		while (true)
 		{
-			fakeValue += Time.unscaledDeltaTime * speed;
+			fakeValue = Mathf.Min(fakeValue + Time.unscaledDeltaTime * speed, target);
 			value = Mathf.RoundToInt(fakeValue);
 			value = Mathf.Min(value, target);
             
