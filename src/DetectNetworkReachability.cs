@@ -106,6 +106,11 @@ public class DetectNetworkReachability : MonoBehaviourSingleton<DetectNetworkRea
 
     void PingCompletedCallback(object sender, PingCompletedEventArgs e)
     {
+        if (!ReferenceEquals(sender, ping))
+        {
+            ((Ping)sender).Dispose();
+            return;
+        }
         if (e.Cancelled || e.Error != null)
         {
             Debug.LogError(e.Error != null ? "Ping failed: " + e.Error.ToString() : "ping cancelled");
