@@ -515,6 +515,7 @@ public class ExtendedTrailRenderer : CachedMonoBehaviour
         }
 
         this.trails.Clear();
+        this.activeTrail = null;
 
         this.bufferedMeshes[0].Clear();
         this.bufferedMeshes[1].Clear();
