@@ -25,7 +25,7 @@ public class ItemArray : IItemArray
     }
 
     [SerializeField]
-    List<ItemPair> items = null;
+    List<ItemPair> items = new List<ItemPair>();
 
     public ItemArray()
     {
