@@ -47,7 +47,7 @@ public abstract class UIAbstractAnimatedSprite: UISprite
 		base.Awake();															// Cache the initial direction, because we could change it
 		initialDirection = direction;																			// and it should be as in the editor, even if we disable the script
 		invertedFrameRate = 1.0f / fps;																			// calculate frameTime
-		currentFrame = 0;																						// reset frame counter
+		currentFrame = FirstFrame;																				// reset frame counter
 		time = 0.0f;																							// reset count up
 		play = (autoStart);
 		UpdateSprite();
@@ -68,7 +68,7 @@ public abstract class UIAbstractAnimatedSprite: UISprite
 
 		if (play)															// If script is not stopped
 		{
-			time += (Time.deltaTime / (ignoreTimeScale ? Time.timeScale : 1));						// Count time delta if animation is playing
+			time += (ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime);						// Count time delta if animation is playing
 
 			if (time >= invertedFrameRate)								// If delta is higher invert framerate
 			{
