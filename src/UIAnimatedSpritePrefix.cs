@@ -21,6 +21,7 @@ public sealed class UIAnimatedSpritePrefix: UIAbstractAnimatedSprite
 
 	protected override void UpdateSprite()
 	{
+		if (spriteNames.Count == 0) return;
 		spriteName = spriteNames[currentFrame];																		// simply use spriteName to change sprite
 		MakePixelPerfect();																							// retain pixel perfect size
 	}
