@@ -42,7 +42,7 @@ public sealed class UIAnimatedSpriteSheet: UIAbstractAnimatedSprite
 
 	protected override void Awake()
 	{
-		UISpriteData sprite = atlas.GetSprite(spriteName);										// UV position of the sprite in the atlas. Will be user for resetting UVs in OnDisable
+		UISpriteData sprite = atlas != null ? atlas.GetSprite(spriteName) : null;				// UV position of the sprite in the atlas. Will be user for resetting UVs in OnDisable
 		if (sprite != null) originalUV = new Rect(sprite.x, sprite.y, sprite.width, sprite.height);									// Cache the original UV coordinates of the sprite in texture space
 
 		frame = Vector2.zero;																	// set the sprite to the first frame position
@@ -57,7 +57,7 @@ public sealed class UIAnimatedSpriteSheet: UIAbstractAnimatedSprite
 		base.OnDisable();
 
 		#pragma warning disable CS1717
-		OuterUV = NGUIMath.ConvertToTexCoords(originalUV, atlas.texture.width, atlas.texture.height);																// Restore outterUV
+		if (atlas && atlas.texture) OuterUV = NGUIMath.ConvertToTexCoords(originalUV, atlas.texture.width, atlas.texture.height);																// Restore outterUV
 		MarkAsChanged();
 		#pragma warning restore CS1717
 	}
