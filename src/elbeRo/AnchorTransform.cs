@@ -66,6 +66,9 @@ namespace elbeRo
                 
                 if ((linkType & AnchorType.Rotation) == AnchorType.Rotation)
                     this.transform.rotation = target.rotation;
+                
+                if ((linkType & AnchorType.Scale) == AnchorType.Scale)
+                    this.transform.localScale = target.localScale;
             }
         }
     }
