@@ -20,6 +20,10 @@ namespace elbeRo.Extensions
             }
             string str = toUri.AbsolutePath;
             string path1 = PathDifference(fromUri.AbsolutePath, str, false);
+            if (CheckForColonInFirstPathSegment(path1))
+            {
+                path1 = "./" + path1;
+            }
             return new Uri(path1, UriKind.Relative);
         }
 
