@@ -49,7 +49,10 @@ namespace elbeRo.Social
             }
             else
             {
-                m_state = State.Authenticated;
+                if (onSuccess != null) {
+                    onSuccess(true);
+                }
+                ProcessAuthentication(true);
             }
         }
 
