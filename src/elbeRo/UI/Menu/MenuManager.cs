@@ -199,9 +199,13 @@ namespace elbeRo.UI.Menu
                         {
                             ActivateMenuInternal(menu, onCompleted);
                         }
-                        else if (onCompleted != null)
+                        else
                         {
-                            onCompleted();
+                            IsPendingTransition = false;
+                            if (onCompleted != null)
+                            {
+                                onCompleted();
+                            }
                         }
                     });
                 }
@@ -218,9 +222,13 @@ namespace elbeRo.UI.Menu
                     {
                         ActivateMenuInternal(menu, onCompleted);
                     }
-                    else if (onCompleted != null)
+                    else
                     {
-                        onCompleted();
+                        IsPendingTransition = false;
+                        if (onCompleted != null)
+                        {
+                            onCompleted();
+                        }
                     }
                 }
             }
@@ -231,9 +239,13 @@ namespace elbeRo.UI.Menu
                 {
                     ActivateMenuInternal(menu, onCompleted);
                 }
-                else if (onCompleted != null)
+                else
                 {
-                    onCompleted();
+                    IsPendingTransition = false;
+                    if (onCompleted != null)
+                    {
+                        onCompleted();
+                    }
                 }
             }
         }
