@@ -45,6 +45,9 @@ namespace elbeRo.UI.Transition
 		// Variables
 		private GoTween currentTweenDoNotUseDirectly;
 		
+		private bool colliderDisabledByTween;
+		private bool colliderWasEnabled;
+		
 		private GoTween CurrentTween
 		{
 			get
@@ -106,19 +109,22 @@ namespace elbeRo.UI.Transition
 		{
 			var cachedCollider = GetComponent<Collider>();
 			
-			var wasEnabled = false;
-			
 			if (disableColliderDuringTween && cachedCollider)
 			{
-				wasEnabled = cachedCollider.enabled;
+				if (!colliderDisabledByTween)
+				{
+					colliderWasEnabled = cachedCollider.enabled;
+					colliderDisabledByTween = true;
+				}
 				cachedCollider.enabled = false;
 			}
 			
 			TweenInInternal(onStart, t =>
 			{
-				if (disableColliderDuringTween && cachedCollider)
+				if (disableColliderDuringTween && cachedCollider && colliderDisabledByTween)
 				{
-					cachedCollider.enabled = wasEnabled || cachedCollider.enabled;
+					cachedCollider.enabled = colliderWasEnabled || cachedCollider.enabled;
+					colliderDisabledByTween = false;
 				}
 				
 				if (onComplete != null)
@@ -132,19 +138,22 @@ namespace elbeRo.UI.Transition
 		{
 			var cachedCollider = GetComponent<Collider>();
 			
-			var wasEnabled = false;
-			
 			if (disableColliderDuringTween && cachedCollider)
 			{
-				wasEnabled = cachedCollider.enabled;
+				if (!colliderDisabledByTween)
+				{
+					colliderWasEnabled = cachedCollider.enabled;
+					colliderDisabledByTween = true;
+				}
 				cachedCollider.enabled = false;
 			}
 			
 			TweenOutInternal(onStart, t =>
 			{
-				if (disableColliderDuringTween && cachedCollider)
+				if (disableColliderDuringTween && cachedCollider && colliderDisabledByTween)
 				{
-					cachedCollider.enabled = wasEnabled || cachedCollider.enabled;
+					cachedCollider.enabled = colliderWasEnabled || cachedCollider.enabled;
+					colliderDisabledByTween = false;
 				}
 				
 				if (onComplete != null)
