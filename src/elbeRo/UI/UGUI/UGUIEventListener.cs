@@ -51,7 +51,8 @@ namespace elbeRo.UI.UGUI
 			// Figure out if parent groups allow interaction
 			var groupAllowInteraction = true;
 			var t = transform;
-			while (t != null)
+			var shouldBreak = false;
+			while (t != null && !shouldBreak)
 			{
 				t.GetComponents(m_CanvasGroupCache);
 				for (var i = 0; i < m_CanvasGroupCache.Count; i++)
@@ -65,7 +66,10 @@ namespace elbeRo.UI.UGUI
 					}
 					// if this is a 'fresh' group, then break
 					if (m_CanvasGroupCache[i].ignoreParentGroups)
+					{
+						shouldBreak = true;
 						break;
+					}
 				}
 
 				t = t.parent;
@@ -189,6 +193,7 @@ namespace elbeRo.UI.UGUI
 			IsPointerInside = false;
 			
 			onPointerClick = null;
+			onPointerPress = null;
 			onPointerDown = null;
 			onSelect = null;
 			onGazedAt = null;
