@@ -37,9 +37,9 @@ namespace Caravan.Buffs
         {
             if (!componentRecord.Applied)
             {
-                if (agent is HeroRecord)
+                if (affectedAgent is HeroRecord)
                 {
-                    (agent as HeroRecord).AddExperience(xpSettings.Amount, true);
+                    (affectedAgent as HeroRecord).AddExperience(xpSettings.Amount, true);
                 }
 
                 componentRecord.Applied = true;
