@@ -20,7 +20,7 @@ namespace Caravan.Shared.Actions.Time
         {
             base.OnStateEnter();
 
-            this.result.Value = (int)this.timeA - (int)this.timeB;
+            this.result.Value = this.timeA.Value - this.timeB.Value;
         }
     }
 }
