@@ -287,7 +287,17 @@ public static class CustomSerializer
 	/// </summary>
 	private static string ReplaceTypeHint(string hint)
 	{
-		if (typeHints.ContainsValue(hint))
+		// Taken under the lock: a loading assembly (also one that the lookup below loads) resets the tables.
+		Dictionary<Type, string> hints;
+		Dictionary<string, Type> byName;
+		lock (sync)
+		{
+			GatherKnownTypes();
+			hints = typeHints;
+			byName = typesByName;
+		}
+
+		if (hints.ContainsValue(hint))
 			return null;
 
 		int separator = hint.IndexOf(':');
@@ -308,12 +318,12 @@ public static class CustomSerializer
 
 		Type type;
 		if (string.IsNullOrEmpty(assemblyName))
-			typesByName.TryGetValue(typeName.Replace('+', '.'), out type);
+			byName.TryGetValue(typeName.Replace('+', '.'), out type);
 		else
 			type = Type.GetType(typeName + ", " + assemblyName, false);
 
 		string replacement;
-		return type != null && typeHints.TryGetValue(type, out replacement) ? replacement : null;
+		return type != null && hints.TryGetValue(type, out replacement) ? replacement : null;
 	}
 
 	#endregion
