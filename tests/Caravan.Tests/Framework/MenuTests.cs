@@ -17,9 +17,9 @@ namespace Caravan.Tests.Framework
             Updates++;
         }
 
-        public bool Show()
+        public bool Show(System.Action onHide = null)
         {
-            return ShowInternal();
+            return ShowInternal(onHide);
         }
     }
 
@@ -97,8 +97,9 @@ namespace Caravan.Tests.Framework
             var dialog = new GameObject("Dialog").AddComponent<TestDialog>();
             dialog.gameObject.SetActive(false);
 
-            Assert.True(dialog.Show());
-            Assert.False(dialog.Show());
+            var closed = new List<string>();
+            Assert.True(dialog.Show(() => closed.Add("first")));
+            Assert.False(dialog.Show(() => closed.Add("second")));
             Frames(60);
             Assert.True(dialog.gameObject.activeSelf);
             Assert.Equal(1, dialog.Updates);
@@ -107,6 +108,8 @@ namespace Caravan.Tests.Framework
             Assert.True(dialog.Hide(() => hidden = true));
             Frames(60);
             Assert.True(hidden);
+            // the rejected second call leaves the first caller's onHide in place
+            Assert.Equal(new[] { "first" }, closed);
             Assert.False(dialog.gameObject.activeSelf);
             Assert.False(dialog.Hide());
         }
