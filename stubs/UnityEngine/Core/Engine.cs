@@ -96,8 +96,11 @@ namespace UnityEngine {
 
         /// <summary>Destroys every object and clears all engine state (scene, coroutines, loaded resources, PlayerPrefs in memory, input, time).</summary>
         public static void Reset() {
-            foreach (GameObject go in sceneObjects.ToArray()) {
-                if (!go.destroyed && go.transform.parent == null) DestroyNow(go);
+            // An OnDisable may create objects while the scene goes (GoKit's manager, for a tween it rewinds): they go too.
+            while (sceneObjects.Exists(go => !go.destroyed && go.transform.parent == null)) {
+                foreach (GameObject go in sceneObjects.ToArray()) {
+                    if (!go.destroyed && go.transform.parent == null) DestroyNow(go);
+                }
             }
             foreach (ScriptableObject so in scriptableObjects.ToArray()) DestroyNow(so);
             sceneObjects.Clear();

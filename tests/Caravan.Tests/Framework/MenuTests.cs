@@ -23,7 +23,7 @@ namespace Caravan.Tests.Framework
         }
     }
 
-    /// <summary>G1: menus switch through their transitions; modal dialogs show and hide.</summary>
+    /// <summary>G1: menus switch through their transitions; modal dialogs show and hide; button tweens play.</summary>
     public class MenuTests : EngineTest
     {
         private readonly MenuManager manager;
@@ -112,6 +112,21 @@ namespace Caravan.Tests.Framework
             Assert.Equal(new[] { "first" }, closed);
             Assert.False(dialog.gameObject.activeSelf);
             Assert.False(dialog.Hide());
+        }
+
+        [Fact]
+        public void ButtonTweenPlaysAgainWhenItsButtonIsTakenFromThePool()
+        {
+            var prefab = new GameObject("Button");
+            prefab.AddComponent<UIButtonPressTweenScale>();
+            GameObject button = GameObjectPool.Instantiate(prefab);
+            Frames(1);
+            GameObjectPool.ReturnToPool(button);
+            Assert.Same(button, GameObjectPool.Instantiate(prefab));
+
+            UICamera.Notify(button, "OnPress", true);
+            Frames(90);
+            Assert.Equal(0.98f, button.transform.localScale.x, 3);
         }
     }
 }
