@@ -26,6 +26,26 @@ namespace Caravan.Tests.Framework
         }
 
         [Fact]
+        public void LabelSubstitutionShowsEachNewValueOfAKey()
+        {
+            var go = new GameObject("Label");
+            UILabel label = go.AddComponent<UILabel>();
+            label.text = "{count} coins";
+#pragma warning disable 618 // the obsolete component is still offered
+            var substitution = go.AddComponent<UILocalizeSubstitution>();
+#pragma warning restore 618
+            Frames(1);
+
+            substitution.SetValue("count", 5);
+            Assert.Equal("5 coins", label.text);
+            substitution.SetValue("count", 7);
+            Assert.Equal("7 coins", label.text);
+            label.text = "{count} gold";
+            Frames(1);
+            Assert.Equal("7 gold", label.text);
+        }
+
+        [Fact]
         public void CounterCountsUpToTheTargetThenCompletes()
         {
             var values = new List<int>();
