@@ -59,6 +59,21 @@ namespace Caravan.Tests.Framework
         }
 
         [Fact]
+        public void ObjectAndInstanceParametersWithoutAValuePrintAsEmpty()
+        {
+            var instance = ScriptableObject.CreateInstance<SerializedParameter>();
+            instance.type = ParameterType.Instance;
+            var gameObject = ScriptableObject.CreateInstance<SerializedParameter>();
+            gameObject.type = ParameterType.GameObject;
+            ObjectParameter constant = (Object)null;
+
+            Assert.Equal("", instance.ToString());
+            Assert.Equal("", gameObject.ToString());
+            Assert.Equal("", constant.ToString());
+            Assert.Equal("", new InstanceParameter { Parameter = instance }.ToString());
+        }
+
+        [Fact]
         public void TriggerIsConsumedOnce()
         {
             var runtime = new StatemachineRuntime(template);
