@@ -264,8 +264,9 @@ public static class GameObjectPool
 	{
 		if (!poolRoot)
 		{
+			// In the scene, not kept across loads: an instance unparented from it is in the scene like a fresh clone.
+			// PreSceneLoad destroys the waiting instances before each load anyway.
 			GameObject root = new GameObject("_GameObjectPool");
-			Object.DontDestroyOnLoad(root);
 			poolRoot = root.transform;
 		}
 		return poolRoot;
