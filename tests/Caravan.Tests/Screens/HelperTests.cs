@@ -44,6 +44,9 @@ namespace Caravan.Tests.Screens
             tracker.OnTimerInterval += () => intervals++;
             Frames(150, 0.05f);
             Assert.Equal(3, intervals);
+            tracker.Dispose();
+            Frames(150, 0.05f);
+            Assert.Equal(3, intervals);
 
             ItemManager<Good> goods = new ItemManager<Good>();
             goods.Add(new Good { Id = 7 });
